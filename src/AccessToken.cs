@@ -1,0 +1,4 @@
+public class AccessToken
+{
+    public string token;
+}

@@ -1,0 +1,5 @@
+public class ConfigItem
+{
+    public string key;
+    public string value;
+}

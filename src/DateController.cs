@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Birthday step of the trial sign-up.
+/// </summary>
+public class DateController : MonoBehaviour
+{
+    public CalendarController calendar;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// A video exercise: the local path of its downloaded file.
+/// </summary>
+public class GameVideo
+{
+    public string pathVideoLocal;
+}

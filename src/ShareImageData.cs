@@ -1,0 +1,4 @@
+public class ShareImageData
+{
+    public string image_path;
+}

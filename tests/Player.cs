@@ -1,0 +1,48 @@
+using System;
+using System.IO;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>A fresh player for each test: its own persistentDataPath, no objects, no scenes, the clock at zero.</summary>
+    public abstract class PlayerTest : IDisposable
+    {
+        protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+        protected PlayerTest()
+        {
+            Environment.SetEnvironmentVariable("UNITY_QUIET_LOG", "1");
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
+            PlayerLoop.Reset();
+        }
+
+        public virtual void Dispose()
+        {
+            PlayerLoop.Reset();
+            try { Directory.Delete(dataPath, true); } catch (IOException) { }
+        }
+
+        /// <summary>An object under parent with one component, as a scene or prefab would hold it.</summary>
+        protected static T Make<T>(string name, Transform parent = null) where T : Component
+        {
+            var go = new GameObject(name);
+            if (parent != null) go.transform.SetParent(parent);
+            return go.AddComponent<T>();
+        }
+
+        protected static GameObject Child(string name, Transform parent)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent);
+            return go;
+        }
+
+        protected static TMP_Text Label(string name, Transform parent) => Make<TextMeshProUGUI>(name, parent);
+
+        protected static Button Btn(string name, Transform parent) => Make<Button>(name, parent);
+    }
+}
