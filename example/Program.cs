@@ -25,7 +25,7 @@ public static class Example
             var splash = canvas.AddComponent<SplashController>();
             splash.CanvasTranform = canvas.transform;
             splash.PanelBanner = banner;
-            new GameObject("PopupCanvas") { tag = "PopupRoot" };
+            PopupRoot();
             // Kept alive from here for the whole run.
             new GameObject("APIRequest").AddComponent<APIRequest>();
             new GameObject("UsingFirebaseAnalytic").AddComponent<UsingFirebaseAnalytic>();
@@ -33,8 +33,9 @@ public static class Example
             sound.fxSource = sound.gameObject.AddComponent<AudioSource>();
             sound.musicSource = sound.gameObject.AddComponent<AudioSource>();
         });
-        SceneManager.Register("FirstScene", () => { });
-        SceneManager.Register("Home", () => { });
+        // The next scenes hold only what the splash still looks up after loading them: the popup root.
+        SceneManager.Register("FirstScene", PopupRoot);
+        SceneManager.Register("Home", PopupRoot);
 
         SceneManager.LoadScene("SplashScene");
         bool movedOn = PlayerLoop.RunUntil(() => SceneManager.LoadedScenes.Any(s => s == "FirstScene" || s == "Home"), 120f);
@@ -69,6 +70,11 @@ public static class Example
         });
         Resources.Register("PopupManager", popup);
         Resources.Register("CircleLoading", loading);
+    }
+
+    static void PopupRoot()
+    {
+        new GameObject("PopupCanvas") { tag = "PopupRoot" };
     }
 
     static GameObject Child(string name, GameObject parent)

@@ -29,7 +29,8 @@ public class APIRequest : MonoBehaviour
     public string osSystem;
 
     public UserInfo userInfo;
-    public UserData userData;
+    // PhoneNumbersController reads its phone before the settings first fill it.
+    public UserData userData = new UserData();
     public ProfileUserResponse profileUser = new ProfileUserResponse();
     public ConfigResponse dataConfig = new ConfigResponse { data = new ConfigData() };
     public DataPartDetail dataListGame = new DataPartDetail();

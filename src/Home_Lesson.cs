@@ -28,7 +28,7 @@ public class Home_Lesson : MonoBehaviour
     {
         // Every lesson's parent except the last in its container keeps its first child visible.
         // Presumably that child is the connector toward the next lesson.
-        if (this.transform.parent.GetSiblingIndex() + 1 == this.transform.parent.childCount)
+        if (this.transform.parent.GetSiblingIndex() + 1 == this.transform.parent.parent.childCount)
         {
             this.transform.parent.GetChild(0).gameObject.SetActive(false);
         }

@@ -2044,11 +2044,6 @@ public class LoadSingleGame : MonoBehaviour
                 totalFileLoad += 1;
             }
 
-            if (!string.IsNullOrEmpty(dataGame.questions[i].image))
-            {
-                totalFileLoad += 1;
-            }
-
         }
         // Get Spites For Step
         for (int i = 0; i < dataGame.answers.Count; i++)
@@ -2197,11 +2192,6 @@ public class LoadSingleGame : MonoBehaviour
                 totalFileLoad += 1;
             }
 
-            if (!string.IsNullOrEmpty(dataGame.questions[i].image))
-            {
-                totalFileLoad += 1;
-            }
-
         }
         // Get Spites For Step
         for (int i = 0; i < dataGame.answers.Count; i++)
@@ -2252,11 +2242,6 @@ public class LoadSingleGame : MonoBehaviour
         for (int i = 0; i < dataGame.questions.Count; i++)
         {
             if (!string.IsNullOrEmpty(dataGame.questions[i].voice))
-            {
-                totalFileLoad += 1;
-            }
-
-            if (!string.IsNullOrEmpty(dataGame.questions[i].image))
             {
                 totalFileLoad += 1;
             }
@@ -2314,11 +2299,6 @@ public class LoadSingleGame : MonoBehaviour
                 totalFileLoad += 1;
             }
 
-            if (!string.IsNullOrEmpty(dataGame.questions[i].image))
-            {
-                totalFileLoad += 1;
-            }
-
         }
         for (int i = 0; i < dataGame.answers.Count; i++)
         {
@@ -2366,7 +2346,8 @@ public class LoadSingleGame : MonoBehaviour
                     totalFileLoad += 1;
                 }
 
-                if (!string.IsNullOrEmpty(dataGame.answers[i].resource[j].voice_path))
+                // AddKey_4 fetches voices only for the items whose value is true.
+                if (dataGame.answers[i].resource[j].value && !string.IsNullOrEmpty(dataGame.answers[i].resource[j].voice_path))
                 {
                     totalFileLoad += 1;
                 }
@@ -2391,43 +2372,11 @@ public class LoadSingleGame : MonoBehaviour
     }
     private void Cal_TotalFilesPlatform_7(Data dataGame)
     {
-        if (!string.IsNullOrEmpty(dataGame.image))
-        {
-            totalFileLoad += 1;
-        }
+        // GetDataGameVideo fetches only the video, so nothing else is counted.
         if (!string.IsNullOrEmpty(dataGame.video))
         {
             totalFileLoad += 1;
             videoFilesNumber += 1;
-        }
-        for (int i = 0; i < dataGame.questions.Count; i++)
-        {
-            if (!string.IsNullOrEmpty(dataGame.questions[i].voice))
-            {
-                totalFileLoad += 1;
-            }
-
-            if (!string.IsNullOrEmpty(dataGame.questions[i].image))
-            {
-                totalFileLoad += 1;
-            }
-
-        }
-        // Get Spites For Step
-        for (int i = 0; i < dataGame.answers.Count; i++)
-        {
-            for (int j = 0; j < dataGame.answers[i].resource.Count; j++)
-            {
-                if (!string.IsNullOrEmpty(dataGame.answers[i].resource[j].file_path))
-                {
-                    totalFileLoad += 1;
-                }
-
-                if (!string.IsNullOrEmpty(dataGame.answers[i].resource[j].voice_path))
-                {
-                    totalFileLoad += 1;
-                }
-            }
         }
     }
     private void Cal_TotalFilesPlatform_11(Data dataGame)
@@ -2436,7 +2385,8 @@ public class LoadSingleGame : MonoBehaviour
         {
             totalFileLoad += 1;
         }
-        if (!string.IsNullOrEmpty(dataGame.video))
+        // GetDataGameSpeechLoai2 fetches the video only when there is no picture.
+        else if (!string.IsNullOrEmpty(dataGame.video))
         {
             totalFileLoad += 1;
             videoFilesNumber += 1;
@@ -2512,11 +2462,6 @@ public class LoadSingleGame : MonoBehaviour
                 totalFileLoad += 1;
             }
 
-            if (!string.IsNullOrEmpty(dataGame.questions[i].image))
-            {
-                totalFileLoad += 1;
-            }
-
         }
         // Get Spites For Step
         for (int i = 0; i < dataGame.answers.Count; i++)
@@ -2565,11 +2510,6 @@ public class LoadSingleGame : MonoBehaviour
         for (int i = 0; i < dataGame.questions.Count; i++)
         {
             if (!string.IsNullOrEmpty(dataGame.questions[i].voice))
-            {
-                totalFileLoad += 1;
-            }
-
-            if (!string.IsNullOrEmpty(dataGame.questions[i].image))
             {
                 totalFileLoad += 1;
             }
@@ -3020,10 +2960,9 @@ public class LoadSingleGame : MonoBehaviour
     }
     IEnumerator LoadVideoGameTT(string exerciseid, string pUrl, bool isVideoInGame)
     {
-        // The local path is persistentDataPath + "/VideoGame" with the server path appended as it
-        // is. The server path's own folders therefore reappear under the local VideoGame folder.
-        // This folder is the one Update deletes after a lost connection.
-        string urlVideo = Application.persistentDataPath + "/VideoGame" + pUrl;
+        // The file goes where GetDataGameThuyetTrinh records it in the pool: VideoGameTT/<question
+        // id>.mp4. That folder is not the one Update deletes after a lost connection.
+        string urlVideo = LocalPathUtils.GetVideoInGameTT(exerciseid);
 
         // The cache entry for these videos is keyed by the question id passed in, not by the
         // exercise id. Question ids and exercise ids share keyLoadVideo, so equal numbers collide.

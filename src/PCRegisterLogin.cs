@@ -38,10 +38,20 @@ public class PCRegisterLogin : MonoBehaviour
             loginForm._errorObj.SetActive(true);
             return;
         }
+        APIRequest api = APIRequest.instance;
+        StartCoroutine(api.ApiLoginByUserNameAndPassword(username, password, GetDeviceID(), api.deviceName, api.deviceModel,
+            api.ramdevice, api.screenSize, api.openGL_ES_Versions, api.osSystem, PCLoginSuccess));
     }
 
     private void PCLoginSuccess(int res, string res1, string res2)
     {
+        if (res == 1)
+        {
+            NextToSceneHome();
+            return;
+        }
+        form.login._errorObj.SetActive(true);
+        form.login._errorObj.GetComponentInChildren<TMPro.TMP_Text>().text = res1;
     }
 
     public void PCShowActiveCode()
@@ -77,7 +87,9 @@ public class PCRegisterLogin : MonoBehaviour
         {
             return;
         }
-
+        APIRequest api = APIRequest.instance;
+        StartCoroutine(api.ApiLoginByActiveCode(accountActiveString, GetDeviceID(), userId, api.deviceName, api.deviceModel,
+            api.ramdevice, api.screenSize, api.openGL_ES_Versions, api.osSystem, (res, res1, phone) => PCActiveCodeSuccess(res == 1, res1)));
     }
 
     /// <summary>
@@ -115,6 +127,8 @@ public class PCRegisterLogin : MonoBehaviour
         string address = confirmForm.GetAddress();
         int userId = GetIntPlayerPref(DataInfo.KEY_USER_ID);
         string accToken = GetStringPlayerPref(DataInfo.KEY_TOKEN);
+        MainInfo info = APIRequest.instance.userInfo.info;
+        StartCoroutine(APIRequest.instance.ApiActiveCodeUpdateInfo(phone, userId, accToken, info.active_code, info.voucher_id, UpdateUserInfoSuccess));
     }
 
     /// <summary>

@@ -204,6 +204,8 @@ public class RegisterLoginController : MonoBehaviour
 
 	public void GetLevel(int point)
 	{
+		levelProfile = point;
+		ActiveWhenChooseLevel();
 	}
 
 	public void GetPhoneNumbers()
@@ -1333,7 +1335,7 @@ public class RegisterLoginController : MonoBehaviour
 			UsingFirebaseAnalytic.instance.SkipRegistration("step4");
 		}
 		form.recommend.gameObject.SetActive(true);
-		// levelProfile is never set in this class, so it keeps its default of 0.
+		// The level chosen in the profile form (GetLevel); 0 when none was chosen.
 		form.recommend.bottom.SetColorForLevel(levelProfile);
 		form.recommend.bottom.SetLineForLevel(levelProfile);
 		form.profile.gameObject.SetActive(false);
