@@ -297,7 +297,11 @@ public class HomeManager : MonoBehaviour
         float point = 0;
         foreach (StepInfo step in APIRequest.instance.upPoint.steps.Values)
         {
-            point += step.point / (float)APIRequest.instance.upPoint.steps.Count;
+            point += step.point;
+        }
+        if (APIRequest.instance.upPoint.steps.Count > 0)
+        {
+            point /= APIRequest.instance.upPoint.steps.Count;
         }
         yield return APIRequest.instance.ApiUpPoint(PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID, -1), PlayerPrefs.GetString(DataInfo.KEY_TOKEN, ""),
             idLevel, idUnit, idLesson, idPart, point, (ok, message) => Debug.Log("UpPoint " + ok + ": " + message));

@@ -113,8 +113,6 @@ public class PanelAddSticker : MonoBehaviour
                 }
                 pSticker = ImageFake;
 
-                // DelayTime2 adds a second click listener to the same button, so one tap can start
-                // DelayTime1 twice.
                 pSticker.GetComponent<Button>().onClick.AddListener(() =>
                 {
                     OnClickSticker();
@@ -155,10 +153,6 @@ public class PanelAddSticker : MonoBehaviour
         gameObject.GetComponent<AudioSource>().volume = 1;
         pSticker.transform.DOMoveY(1.6f, 0.5f).SetLoops(-1, LoopType.Yoyo);
 
-        pSticker.GetComponent<Button>().onClick.AddListener(() =>
-        {
-            OnClickSticker();
-        });
         pSticker.transform.GetChild(0).gameObject.SetActive(true);
     }
 

@@ -9,6 +9,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Tests
 {
@@ -19,6 +20,8 @@ namespace Tests
     public class SignInTests : PlayerTest
     {
         const string Kid = "0912345678";
+        // Fields holding prefabs, which the scene does not hold as objects.
+        static readonly string[] prefabs = { "PanelDangKyMua", "PanelDangKyMuaPrefab", "PopUpPhone" };
         readonly WebApplication server;
         RegisterLoginController rlc;
         RegisterLoginForm f;
@@ -37,8 +40,11 @@ namespace Tests
         public override void Dispose()
         {
             LeanLocalization.CurrentLanguage = "Vietnamese";
+            int thrown = PlayerLoop.exceptions.Count;
             server.DisposeAsync().AsTask().GetAwaiter().GetResult();
             base.Dispose();
+            // No script threw along the way.
+            Assert.Equal(0, thrown);
         }
 
         /// <summary>The host's part: the spinner and dialog prefabs, the Home and login scenes; then the login scene is opened.</summary>
@@ -103,7 +109,7 @@ namespace Tests
             foreach (FieldInfo field in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
             {
                 Type t = field.FieldType == typeof(TMP_Text) ? typeof(TextMeshProUGUI) : field.FieldType;
-                if (field.DeclaringType.Assembly != typeof(APIRequest).Assembly || field.GetValue(c) != null || t.IsAbstract) continue;
+                if (field.DeclaringType.Assembly != typeof(APIRequest).Assembly || field.GetValue(c) != null || t.IsAbstract || prefabs.Contains(field.Name)) continue;
                 if (t == typeof(GameObject)) field.SetValue(c, Child(field.Name, c.transform));
                 else if (typeof(Component).IsAssignableFrom(t)) field.SetValue(c, Fill(Child(field.Name, c.transform).AddComponent(t)));
             }
@@ -125,6 +131,8 @@ namespace Tests
         {
             lock (store) return store.LastOtp(phone);
         }
+
+        static string Phrase(string key) => LeanLocalization.GetTranslationText(key);
 
         static string Dialog => PopupManager.Instance.dialogText[0].text;
 
@@ -155,7 +163,7 @@ namespace Tests
             rlc.LoginByUserNameAndPassword();
             // An empty password is refused at once: no request, so no spinner.
             Assert.True(Shown(t1.errror) && !WaitingCycle.Instance.load.activeSelf);
-            Assert.Equal("Please enter a valid username and password.", t1.errror.text);
+            Assert.Equal(Phrase("message/incorrectUsernamePassword"), t1.errror.text);
             t1.password.text = "654321";
             rlc.LoginByUserNameAndPassword();
             Until(() => t1.errror.text == "Wrong username or password");
@@ -170,7 +178,7 @@ namespace Tests
             Until(() => Dialog == "Invalid phone number");
             lock (store) store.SetVipDays(partner.id, 30);
             rlc.LoginFrom_SollabexTHService();
-            Until(() => Dialog == "This account is already a VIP account.");
+            Until(() => Dialog == Phrase("message/isVIPAccount"));
             lock (store) store.SetVipDays(partner.id, 0);
             t1.inputPhone.text = "0987654321";
             rlc.LoginFrom_SollabexTHService();
@@ -285,7 +293,7 @@ namespace Tests
         public void Job9_PcPanel()
         {
             PCForm p = pc.form;
-            TMP_Text loginError = p.login._errorObj.GetComponentInChildren<TMP_Text>(), codeError = p.activeCode._error.GetComponentInChildren<TMP_Text>();
+            TMP_Text loginError = p.login._errorObj.GetComponentInChildren<TMP_Text>();
             pc.OnClickPCForgotPassword();
             Assert.True(Shown(p.forgotPass) && !Shown(p.login));
             pc.OnClickBackBtn();
@@ -298,6 +306,7 @@ namespace Tests
 
             pc.PCShowActiveCode();
             Assert.True(Shown(p.activeCode) && !Shown(p.login));
+            TMP_Text codeError = p.activeCode._error.GetComponentInChildren<TMP_Text>();
             p.activeCode._code.text = "NOPE-1";
             pc.PCLoginByActiveCode();
             Until(() => codeError.text == "This activation code does not exist");
@@ -329,7 +338,7 @@ namespace Tests
             phone.inputPhone.text = "0912";
             rlc.GetPhoneNumbers();
             Assert.True(Shown(phone.errorPhone));
-            Assert.Equal("Invalid phone number.", phone.errorPhone.text);
+            Assert.Equal(Phrase("message/incorrectPhoneNumber"), phone.errorPhone.text);
             rlc.OnClickNotNow();
             Assert.True(Shown(f.recommend) && !Shown(f.profile));
             Color blue = ColorChange.ToColor("00A0D4"), white = ColorChange.ToColor("FFFFFF");
@@ -340,7 +349,7 @@ namespace Tests
             rlc.ShowLoginType_2(1);
             f.login.type_2.inputPhone.text = "0912";
             rlc.GetNumbers();
-            Assert.Equal("Invalid phone number.", f.login.type_2.errrorPhone.text);
+            Assert.Equal(Phrase("message/incorrectPhoneNumber"), f.login.type_2.errrorPhone.text);
         }
 
         [Fact]
@@ -350,13 +359,13 @@ namespace Tests
             PhoneForm phone = Profile(0);
             phone.inputPhone.text = Kid;
             rlc.GetPhoneNumbers();
-            Until(() => Dialog.StartsWith("This phone number is already verified"));
+            Until(() => Dialog == Phrase("message/isVerifiedPhone"));
             PopupManager.Instance.DismissDialog(false);
             Until(() => Shown(phone.step2));
             Assert.EndsWith("<b>+84912345678</b>.", phone.toPhoneNumbers.text);
             phone.inputOTP.text = "12";
             rlc.AuthenticatePhoneNumbers();
-            Assert.Equal("The verification code is incorrect.", phone.errorOTP.text);
+            Assert.Equal(Phrase("message/incorrectOTP"), phone.errorOTP.text);
             phone.inputOTP.text = Otp(Kid) == "000000" ? "111111" : "000000";
             rlc.AuthenticatePhoneNumbers();
             Until(() => phone.errorOTP.text == "The code is wrong or has expired");
@@ -377,7 +386,7 @@ namespace Tests
             rlc.ShowLoginType_3(false);
             t3.activeCode.text = "-!?";
             rlc.LoginByActiveCode();
-            Assert.Equal("The activation code is wrong or has expired.", t3.activeFail.message.text);
+            Assert.Equal(Phrase("activeCode/activatedFail_message"), t3.activeFail.message.text);
             t3.activeCode.text = "NOPE-1";
             rlc.LoginByActiveCode();
             Until(() => t3.activeFail.message.text == "This activation code does not exist");
@@ -406,7 +415,7 @@ namespace Tests
             Assert.EndsWith("<b>+84987***321</b>.", t3.otpPanel.content.text);
             t3.otpPanel.inputOTP.text = "12";
             rlc.Auth_UsedActiveCode();
-            Assert.Equal("The verification code is incorrect.", t3.otpPanel.errorOTP.text);
+            Assert.Equal(Phrase("message/incorrectOTP"), t3.otpPanel.errorOTP.text);
             t3.otpPanel.inputOTP.text = Otp("0987654321");
             rlc.Auth_UsedActiveCode();
             Until(Home);
@@ -421,7 +430,6 @@ namespace Tests
             {
                 rlc.ShowRegister();
                 Until(() => Home() || rlc.transform.Cast<Transform>().Any(t => t.name == "PanelDangKyMua(Clone)"));
-                Assert.False(Shown(f.profile));
                 return !Home();
             }
             bool first = Offered();

@@ -23,7 +23,15 @@ namespace TMPro
 
         public enum CharacterValidation { None, Name }
 
-        public string text = "";
+        string m_Text = "";
+
+        // As in TextMesh Pro, a null text is kept as an empty one.
+        public string text
+        {
+            get => m_Text;
+            set => m_Text = value ?? "";
+        }
+
         public Graphic placeholder;
         public int characterLimit;
         public ContentType contentType;
