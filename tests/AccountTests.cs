@@ -43,8 +43,6 @@ namespace Tests
             HomeManager.idLevel = HomeManager.level = 1;
             NativeShare.shared.Clear();
             FirebaseAnalytics.loggedEvents.Clear();
-            // The player's reset leaves the last key press, which a later test's frame would see.
-            Input.SetKeyDown(default);
         }
 
         public override void Dispose()

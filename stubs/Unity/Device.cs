@@ -52,6 +52,8 @@ namespace UnityEngine
             Screen.height = height;
             fullScreen = fullscreen;
         }
+
+        internal static void Reset() => orientation = ScreenOrientation.Portrait;
     }
 
     /// <summary>No real input: what a test sets holds for the whole of the next frame, as a press does in Unity.</summary>
@@ -67,6 +69,8 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) => Time.frameCount == keyFrame && keyDown == key;
 
         public static bool GetButtonDown(string buttonName) => Time.frameCount == buttonFrame && buttonDown == buttonName;
+
+        internal static void Reset() => keyFrame = buttonFrame = scrollFrame = -1;
 
         public static void SetKeyDown(KeyCode key)
         {

@@ -46,6 +46,8 @@ namespace UnityEngine
             SceneManagement.SceneManager.Reset();
             Resources.Reset();
             Application.Reset();
+            Screen.Reset();
+            Input.Reset();
             PlayerPrefs.Load();
             Debug.lines.Clear();
         }
