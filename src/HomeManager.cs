@@ -307,6 +307,23 @@ public class HomeManager : MonoBehaviour
             idLevel, idUnit, idLesson, idPart, point, (ok, message) => Debug.Log("UpPoint " + ok + ": " + message));
         dicTotalPart[idLevel.ToString() + idUnit + idLesson + idPart] = point.ToString();
         PlayerPrefs.SetString("dicTotalPart", JsonConvert.SerializeObject(dicTotalPart));
+        // The lesson's score, read by Home_Lesson, is its parts' average once every part has one.
+        string lessonKey = idLevel.ToString() + idUnit + idLesson;
+        float total = 0;
+        int scored = 0;
+        foreach (Transform node in contentPart)
+        {
+            if (dicTotalPart.TryGetValue(lessonKey + node.GetComponent<Home_Part>().idPart, out string score))
+            {
+                total += float.Parse(score);
+                scored++;
+            }
+        }
+        if (scored > 0 && scored == contentPart.childCount)
+        {
+            dicTotalLesson[lessonKey] = (total / scored).ToString();
+            PlayerPrefs.SetString("dicTotalLesson", JsonConvert.SerializeObject(dicTotalLesson));
+        }
         if (SceneManager.GetSceneByName("Game").isLoaded)
         {
             SceneManager.UnloadSceneAsync("Game");

@@ -81,7 +81,8 @@ namespace Tests
                 home.PanelHome = Child("PanelHome", home.transform);
                 home.Loadding1 = Child("Loading", home.transform);
                 home.PanelPopUpPanelThongBao = notice;
-                part = Make<Home_Part>("Part", home.PanelHome.transform);
+                home.contentPart = Child("Parts", home.PanelHome.transform).transform;
+                part = Make<Home_Part>("Part", home.contentPart);
                 (part.idPart, part.partCode) = (6, "L1U01B03P02");
                 part.ImgComplete = Child("Complete", part.transform);
                 part.ImgComplete.SetActive(false);
@@ -184,6 +185,7 @@ namespace Tests
             Assert.Equal(90f, APIRequest.instance.profileUser.data.levelInfos["1"].partPoints["6"]);
             Assert.Equal("90", home.dicTotalPart["1136"]);
             Assert.Contains("\"1136\":\"90\"", PlayerPrefs.GetString("dicTotalPart"));
+            Assert.Equal("90", home.dicTotalLesson["113"]); // its only part listed is scored
             Assert.True(part.ImgComplete.activeSelf && part.Star.transform.GetChild(1).GetChild(2).gameObject.activeSelf);
             Assert.Empty(PlayerLoop.exceptions);
         }

@@ -64,11 +64,12 @@ namespace UnityEngine.Networking
             }
             HttpContent content = form?.Content();
             PlayerLoop.RequestStarted();
-            Task.Run(() => Run(operation, handler, content));
+            int generation = PlayerLoop.Generation;
+            Task.Run(() => Run(operation, handler, content, generation));
             return operation;
         }
 
-        async Task Run(UnityWebRequestAsyncOperation operation, DownloadHandler handler, HttpContent content)
+        async Task Run(UnityWebRequestAsyncOperation operation, DownloadHandler handler, HttpContent content, int generation)
         {
             long code = 0;
             long? length = null;
@@ -98,7 +99,7 @@ namespace UnityEngine.Networking
                     : "Cannot connect to destination host";
                 handler?.Abort();
             }
-            PlayerLoop.Post(() => End(operation, handler, code, reason, body, length, failure));
+            PlayerLoop.Post(generation, () => End(operation, handler, code, reason, body, length, failure));
             PlayerLoop.RequestEnded();
         }
 

@@ -30,8 +30,12 @@ namespace UnityEngine
         public static readonly List<Exception> exceptions = new List<Exception>();
 
         /// <summary>A fresh player: every object destroyed, scenes, assets and clock cleared, PlayerPrefs read again.</summary>
+        /// <summary>Counts resets, so work begun before one (a web request in flight) is dropped after it.</summary>
+        public static int Generation { get; private set; }
+
         public static void Reset()
         {
+            Generation++;
             foreach (GameObject go in GameObject.all.ToList()) go.DestroyNow();
             GameObject.all.Clear();
             live.Clear();
@@ -57,6 +61,11 @@ namespace UnityEngine
 
         /// <summary>Runs an action on the player thread during the next frame.</summary>
         public static void Post(Action action) => posted.Enqueue(action);
+
+        public static void Post(int generation, Action action)
+        {
+            if (generation == Generation) posted.Enqueue(action);
+        }
 
         /// <summary>Objects made inside are woken only when the outermost block ends, as a loaded scene's are.</summary>
         public static IDisposable Defer()
