@@ -256,7 +256,7 @@ namespace Tests
             c.panel_2nd.intputNumbers.text = "0977777777";
             rlc.VerifyPhoneFromUserInput(1);
             Until(() => Shown(c.panel_3rd));
-            Assert.EndsWith("<b>+84977777777</b>.", c.panel_3rd.toPhoneNumbers.text);
+            Assert.EndsWith("<b>+84977777777</b>.", c.panel_3rd.content.text);
             c.panel_3rd.inputOTP.text = Otp("0977777777");
             rlc.Auth_ActiveCode();
             Until(Home);
