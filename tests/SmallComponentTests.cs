@@ -144,6 +144,23 @@ namespace Tests
         }
 
         [Fact]
+        public void PlayButtonMakesThePlayersBodyDynamic()
+        {
+            Player player = null;
+            PlayerLoop.Build(() =>
+            {
+                player = Make<Player>("Player");
+                player.rb = player.gameObject.AddComponent<Rigidbody2D>();
+                player.rb.bodyType = RigidbodyType2D.Kinematic;
+            });
+            PlayerLoop.RunFrames(3);
+            Assert.Equal(RigidbodyType2D.Kinematic, player.rb.bodyType);
+            Input.SetButtonDown("Play");
+            PlayerLoop.Frame();
+            Assert.Equal(RigidbodyType2D.Dynamic, player.rb.bodyType);
+        }
+
+        [Fact]
         public void PhoneTextsShowTheNumberWithPlus84()
         {
             PhoneForm form = null;

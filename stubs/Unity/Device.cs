@@ -26,6 +26,7 @@ namespace UnityEngine
     public enum RigidbodyType2D
     {
         Dynamic = 0,
+        Kinematic = 1,
     }
 
     /// <summary>The machine has no screen: the main display reports a fixed 1920x1080.</summary>

@@ -279,26 +279,19 @@ namespace UnityEngine
             Array.Copy(data, 0, this.data, start, Math.Min(data.Length, this.data.Length - start));
             return true;
         }
-
-        public bool GetData(float[] data, int offsetSamples)
-        {
-            int start = offsetSamples * channels;
-            Array.Copy(this.data, start, data, 0, Math.Min(data.Length, this.data.Length - start));
-            return true;
-        }
     }
 
     /// <summary>Play state only: a clip plays for its length in the player's unscaled time, unless it loops.</summary>
     public sealed class AudioSource : Behaviour
     {
         bool playing, paused;
-        float endsAt, remaining, oneShotEndsAt;
+        float endsAt, remaining;
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
 
-        public bool isPlaying => (playing && (loop || Time.unscaledTime < endsAt)) || Time.unscaledTime < oneShotEndsAt;
+        public bool isPlaying => playing && (loop || Time.unscaledTime < endsAt);
 
         public void Play()
         {
@@ -307,15 +300,9 @@ namespace UnityEngine
             endsAt = Time.unscaledTime + (clip != null ? clip.length : 0f);
         }
 
-        public void PlayOneShot(AudioClip clip)
-        {
-            if (clip != null) oneShotEndsAt = Math.Max(oneShotEndsAt, Time.unscaledTime + clip.length);
-        }
-
         public void Stop()
         {
             playing = paused = false;
-            oneShotEndsAt = 0f;
         }
 
         public void Pause()

@@ -59,8 +59,6 @@ namespace UnityEngine
                 else PlayerLoop.Deactivate(this);
             }
         }
-
-        public bool isActiveAndEnabled => enabled_ && gameObject_ != null && gameObject_.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -80,8 +78,6 @@ namespace UnityEngine
         {
             if (routine != null) routine.stopped = true;
         }
-
-        public void StopAllCoroutines() => PlayerLoop.StopCoroutines(this);
     }
 
     public class Transform : Component, IEnumerable
@@ -122,13 +118,6 @@ namespace UnityEngine
             if (parent_ == null) return;
             parent_.children.Remove(this);
             parent_.children.Add(this);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            if (parent_ == null) return;
-            parent_.children.Remove(this);
-            parent_.children.Insert(0, this);
         }
 
         public void SetParent(Transform newParent)

@@ -202,7 +202,6 @@ namespace UnityEngine
     {
         public bool isDone { get; private set; }
         public float progress { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
         Action<AsyncOperation> onCompleted;
 
         public event Action<AsyncOperation> completed
