@@ -18,7 +18,6 @@ namespace Tests
     public class AccountTests : PlayerTest
     {
         const string Blank = "https://static.example/media/blank.png";
-        readonly WebApplication server;
         readonly Store store;
         HomeManager home;
         APIRequest api;
@@ -26,10 +25,8 @@ namespace Tests
 
         public AccountTests()
         {
-            server = GameServerHost.Start("http://127.0.0.1:0");
+            StartServer();
             store = GameServerHost.Store;
-            string at = new Uri(server.Urls.First()).Authority;
-            Environment.SetEnvironmentVariable("UNITY_HOSTS", $"api.example={at};static.example={at}");
             ResetStatics();
         }
 
@@ -54,7 +51,6 @@ namespace Tests
             finally
             {
                 ResetStatics();
-                server.DisposeAsync().AsTask().GetAwaiter().GetResult();
                 base.Dispose();
             }
         }

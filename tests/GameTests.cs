@@ -20,27 +20,18 @@ namespace Tests
     /// <summary>Jobs 12 and 13: a lesson part downloaded and played in the Game scene, the test-game loader, and their side paths.</summary>
     public class GameTests : PlayerTest
     {
-        readonly WebApplication server;
         HomeManager home;
         Home_Part part;
         StatusManagerWhilePlayingGame play;
 
         public GameTests()
         {
-            server = GameServerHost.Start("http://127.0.0.1:0");
-            string at = new Uri(server.Urls.First()).Authority;
-            Environment.SetEnvironmentVariable("UNITY_HOSTS", $"api.example={at};static.example={at}");
+            StartServer();
             SpeechRecognizer.SetAuthorizationStatus(AuthorizationStatus.Authorized);
             LeanLocalization.CurrentLanguage = "English";
             // Lesson 3 of unit 1, level 1, as Home_Lesson leaves them when it opens the lesson.
             (HomeManager.idLevel, HomeManager.idUnit, HomeManager.idLesson) = (1, 1, 3);
             Home();
-        }
-
-        public override void Dispose()
-        {
-            server.DisposeAsync().AsTask().GetAwaiter().GetResult();
-            base.Dispose();
         }
 
         static bool Loaded(string scene) => SceneManager.GetSceneByName(scene).isLoaded;

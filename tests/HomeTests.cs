@@ -16,14 +16,11 @@ namespace Tests
     /// <summary>Jobs 10 and 11: the Home roadmap from the game server stand-in, and its lock rules.</summary>
     public class HomeTests : PlayerTest
     {
-        readonly WebApplication server;
         HomeManager home;
 
         public HomeTests()
         {
-            server = GameServerHost.Start("http://127.0.0.1:0");
-            string at = new Uri(server.Urls.First()).Authority;
-            Environment.SetEnvironmentVariable("UNITY_HOSTS", $"api.example={at};static.example={at}");
+            StartServer();
             ResetStatics();
         }
 
@@ -36,7 +33,6 @@ namespace Tests
         public override void Dispose()
         {
             ResetStatics();
-            server.DisposeAsync().AsTask().GetAwaiter().GetResult();
             base.Dispose();
         }
 

@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
+using GameServer;
+using Microsoft.AspNetCore.Builder;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -12,6 +15,7 @@ namespace Tests
     public abstract class PlayerTest : IDisposable
     {
         protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        protected WebApplication server;
 
         protected PlayerTest()
         {
@@ -22,8 +26,23 @@ namespace Tests
 
         public virtual void Dispose()
         {
+            server?.DisposeAsync().AsTask().GetAwaiter().GetResult();
             PlayerLoop.Reset();
             try { Directory.Delete(dataPath, true); } catch (IOException) { }
+        }
+
+        /// <summary>The game server stand-in on this loopback port (0: a free one), the app's hosts sent to it.</summary>
+        protected int StartServer(int port = 0)
+        {
+            server = GameServerHost.Start("http://127.0.0.1:" + port);
+            return PointHosts(new Uri(server.Urls.First()).Port);
+        }
+
+        protected static int PointHosts(int port)
+        {
+            Environment.SetEnvironmentVariable("UNITY_HOSTS", string.Join(";",
+                new[] { "api", "static", "kid", "service", "accounts" }.Select(h => h + ".example=127.0.0.1:" + port)));
+            return port;
         }
 
         /// <summary>An object under parent with one component, as a scene or prefab would hold it.</summary>

@@ -22,7 +22,6 @@ namespace Tests
         const string Kid = "0912345678";
         // Fields holding prefabs, which the scene does not hold as objects.
         static readonly string[] prefabs = { "PanelDangKyMua", "PanelDangKyMuaPrefab", "PopUpPhone" };
-        readonly WebApplication server;
         RegisterLoginController rlc;
         RegisterLoginForm f;
         PCRegisterLogin pc;
@@ -31,9 +30,7 @@ namespace Tests
 
         public SignInTests()
         {
-            server = GameServerHost.Start("http://127.0.0.1:0");
-            string at = new Uri(server.Urls.First()).Authority;
-            Environment.SetEnvironmentVariable("UNITY_HOSTS", string.Join(";", new[] { "api", "static", "kid", "service", "accounts" }.Select(h => h + ".example=" + at)));
+            StartServer();
             Setup();
         }
 
@@ -41,7 +38,6 @@ namespace Tests
         {
             LeanLocalization.CurrentLanguage = "Vietnamese";
             int thrown = PlayerLoop.exceptions.Count;
-            server.DisposeAsync().AsTask().GetAwaiter().GetResult();
             base.Dispose();
             // No script threw along the way.
             Assert.Equal(0, thrown);

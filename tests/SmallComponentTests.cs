@@ -16,19 +16,10 @@ namespace Tests
     public class SmallComponentServerTests : PlayerTest
     {
         const string Picture = "https://static.example/media/blank.png";
-        readonly WebApplication server;
 
         public SmallComponentServerTests()
         {
-            server = GameServerHost.Start("http://127.0.0.1:0");
-            string at = new Uri(server.Urls.First()).Authority;
-            Environment.SetEnvironmentVariable("UNITY_HOSTS", $"api.example={at};kid.example={at};static.example={at}");
-        }
-
-        public override void Dispose()
-        {
-            server.DisposeAsync().AsTask().GetAwaiter().GetResult();
-            base.Dispose();
+            StartServer();
         }
 
         [Fact]

@@ -16,7 +16,6 @@ namespace Tests
     /// <summary>Jobs 1-3: SplashScene as the player builds it, the language picker, the onboarding pages.</summary>
     public class StartupTests : PlayerTest
     {
-        WebApplication server;
         OnBoardingForm onboarding;
 
         public StartupTests()
@@ -30,24 +29,9 @@ namespace Tests
 
         public override void Dispose()
         {
-            server?.StopAsync().Wait();
             var thrown = PlayerLoop.exceptions.ToList();
             base.Dispose();
             Assert.Empty(thrown);
-        }
-
-        /// <summary>The game server stand-in on this loopback port (0: a free one), the app's hosts sent to it.</summary>
-        int StartServer(int port = 0)
-        {
-            server = GameServer.GameServerHost.Start("http://127.0.0.1:" + port);
-            return PointHosts(new Uri(server.Urls.First()).Port);
-        }
-
-        static int PointHosts(int port)
-        {
-            Environment.SetEnvironmentVariable("UNITY_HOSTS", string.Join(";",
-                new[] { "api.example", "static.example", "kid.example", "service.example", "accounts.example" }.Select(h => h + "=127.0.0.1:" + port)));
-            return port;
         }
 
         static bool Loaded(string scene) => SceneManager.GetSceneByName(scene).isLoaded;
