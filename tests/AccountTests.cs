@@ -32,7 +32,6 @@ namespace Tests
 
         static void ResetStatics()
         {
-            LeanLocalization.CurrentLanguage = "Vietnamese";
             PopupManager.showingDialog = false;
             PhoneValidateController.isLoadedAdditiveType = PhoneValidateController.getOTPDirectly = false;
             PhoneValidateController.phoneNumbers = "";

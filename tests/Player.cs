@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using GameServer;
+using Lean.Localization;
 using Microsoft.AspNetCore.Builder;
 using TMPro;
 using UnityEngine;
@@ -22,6 +23,8 @@ namespace Tests
             Environment.SetEnvironmentVariable("UNITY_QUIET_LOG", "1");
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
             PlayerLoop.Reset();
+            // The app's language is the package's static state, so each test starts from the default.
+            LeanLocalization.CurrentLanguage = "Vietnamese";
         }
 
         public virtual void Dispose()

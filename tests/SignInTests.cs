@@ -36,7 +36,6 @@ namespace Tests
 
         public override void Dispose()
         {
-            LeanLocalization.CurrentLanguage = "Vietnamese";
             int thrown = PlayerLoop.exceptions.Count;
             base.Dispose();
             // No script threw along the way.

@@ -22,7 +22,6 @@ namespace Tests
         {
             SplashController.isDoneBanner = false;
             SplashSceneVariables.isSetLanguage = SplashSceneVariables.loadedTimes = false;
-            LeanLocalization.CurrentLanguage = "Vietnamese";
             PopupManager.showingDialog = false;
             FirebaseAnalytics.loggedEvents.Clear();
         }
