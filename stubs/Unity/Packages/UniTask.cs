@@ -109,7 +109,6 @@ namespace Cysharp.Threading.Tasks
         }
     }
 
-    [AsyncMethodBuilder(typeof(AsyncUniTaskMethodBuilder<>))]
     public readonly struct UniTask<T>
     {
         readonly UniTaskCompletionSource<T> source;
@@ -193,39 +192,5 @@ namespace Cysharp.Threading.Tasks
         public void AwaitUnsafeOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
             where TAwaiter : ICriticalNotifyCompletion where TStateMachine : IAsyncStateMachine
             => awaiter.UnsafeOnCompleted(StateMachineBox<TStateMachine>.Get(ref runner, ref stateMachine));
-    }
-
-    public struct AsyncUniTaskMethodBuilder<T>
-    {
-        Action runner;
-        UniTaskCompletionSource<T> source;
-
-        public static AsyncUniTaskMethodBuilder<T> Create() => default;
-
-        public UniTask<T> Task => (source ??= new UniTaskCompletionSource<T>()).Task;
-
-        public void Start<TStateMachine>(ref TStateMachine stateMachine) where TStateMachine : IAsyncStateMachine => stateMachine.MoveNext();
-
-        public void SetStateMachine(IAsyncStateMachine stateMachine)
-        {
-        }
-
-        public void SetResult(T result) => (source ??= new UniTaskCompletionSource<T>()).TrySetResult(result);
-
-        public void SetException(Exception exception) => (source ??= new UniTaskCompletionSource<T>()).TrySetException(exception);
-
-        public void AwaitOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
-            where TAwaiter : INotifyCompletion where TStateMachine : IAsyncStateMachine
-        {
-            source ??= new UniTaskCompletionSource<T>();
-            awaiter.OnCompleted(StateMachineBox<TStateMachine>.Get(ref runner, ref stateMachine));
-        }
-
-        public void AwaitUnsafeOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
-            where TAwaiter : ICriticalNotifyCompletion where TStateMachine : IAsyncStateMachine
-        {
-            source ??= new UniTaskCompletionSource<T>();
-            awaiter.UnsafeOnCompleted(StateMachineBox<TStateMachine>.Get(ref runner, ref stateMachine));
-        }
     }
 }
