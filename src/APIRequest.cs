@@ -103,12 +103,11 @@ public class APIRequest : MonoBehaviour
         instance = this;
         DontDestroyOnLoad(gameObject);
 
-        deviceName = Environment.MachineName;
+        deviceName = SystemInfo.deviceName;
         deviceModel = SystemInfo.deviceModel;
-        ramdevice = (GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20).ToString();
+        ramdevice = SystemInfo.systemMemorySize.ToString();
         screenSize = Screen.width + "x" + Screen.height;
-        // Nothing is drawn here, so there is no graphics version to report.
-        openGL_ES_Versions = "";
+        openGL_ES_Versions = SystemInfo.graphicsDeviceVersion;
         osSystem = SystemInfo.operatingSystem;
     }
 

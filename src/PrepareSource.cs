@@ -1842,8 +1842,7 @@ public class PrepareSource : MonoBehaviour
 
  /// <summary>
  /// Adds the files expected for one exercise to totalFileLoad. Each case counts only non-empty
- /// paths, matching what that platform's loader requests. Platforms 3, 6, 8, 10, 11 and 13 fetch
- /// the video only when there is no background picture.
+ /// paths, matching what that platform's loader requests.
  /// </summary>
  private void CountingTotalFiles(string exerciseid,int mPlatformId)
  {
@@ -1855,7 +1854,7 @@ public class PrepareSource : MonoBehaviour
     {
      totalFileLoad += 1;
     }
-    else if (!string.IsNullOrEmpty(dataCounting.video))
+    if (!string.IsNullOrEmpty(dataCounting.video))
     {
      totalFileLoad += 1;
     }
@@ -1865,11 +1864,15 @@ public class PrepareSource : MonoBehaviour
      {
       totalFileLoad += 1;
      }
+     if (!string.IsNullOrEmpty(dataCounting.questions[i].image))
+     {
+      totalFileLoad += 1;
+     }
     }
 
     for (int j = 0; j < dataCounting.answers.Count; j++)
     {
-     for (int k = 0; k < 1; k++)
+     for (int k = 0; k < dataCounting.answers[j].resource.Count; k++)
      {
       if (!string.IsNullOrEmpty(dataCounting.answers[j].resource[k].file_path))
       {
@@ -1881,15 +1884,15 @@ public class PrepareSource : MonoBehaviour
       }
      }
     }
-    // Platform 6 counts the background or else the video, question voices, and the image and voice
-    // of each answer's first resource.
+    // Platform 6 counts the background, the video, question voices and images, and answer images
+    // and voices.
     break;
    case 3:
     if (!string.IsNullOrEmpty(dataCounting.image))
     {
      totalFileLoad += 1;
     }
-    else if (!string.IsNullOrEmpty(dataCounting.video))
+    if (!string.IsNullOrEmpty(dataCounting.video))
     {
      totalFileLoad += 1;
     }
@@ -1947,6 +1950,10 @@ public class PrepareSource : MonoBehaviour
      {
       totalFileLoad += 1;
      }
+     if (!string.IsNullOrEmpty(dataCounting.questions[i].image))
+     {
+      totalFileLoad += 1;
+     }
     }
     for (int j = 0; j < dataCounting.answers.Count; j++)
     {
@@ -1992,6 +1999,10 @@ public class PrepareSource : MonoBehaviour
      {
       totalFileLoad += 1;
      }
+     if (!string.IsNullOrEmpty(dataCounting.questions[i].image))
+     {
+      totalFileLoad += 1;
+     }
     }
     for (int j = 0; j < dataCounting.answers.Count; j++)
     {
@@ -2027,7 +2038,7 @@ public class PrepareSource : MonoBehaviour
     {
      totalFileLoad += 1;
     }
-    else if (!string.IsNullOrEmpty(dataCounting.video))
+    if (!string.IsNullOrEmpty(dataCounting.video))
     {
      totalFileLoad += 1;
     }
@@ -2037,10 +2048,14 @@ public class PrepareSource : MonoBehaviour
      {
       totalFileLoad += 1;
      }
+     if (!string.IsNullOrEmpty(dataCounting.questions[i].image))
+     {
+      totalFileLoad += 1;
+     }
     }
     for (int j = 0; j < dataCounting.answers.Count; j++)
     {
-     for (int k = 0; k < 1; k++)
+     for (int k = 0; k < dataCounting.answers[j].resource.Count; k++)
      {
       if (!string.IsNullOrEmpty(dataCounting.answers[j].resource[k].file_path))
       {
@@ -2048,7 +2063,7 @@ public class PrepareSource : MonoBehaviour
       }
      }
     }
-    // Platform 8 counts the image of each answer's first resource but not answer voices.
+    // Platform 8 counts answer images but not answer voices.
     break;
    case 4:
     if (!string.IsNullOrEmpty(dataCounting.image))
@@ -2078,8 +2093,7 @@ public class PrepareSource : MonoBehaviour
       {
        totalFileLoad += 1;
       }
-      // AddKey_4 fetches voices only for the resources whose value is true.
-      if (dataCounting.answers[j].resource[k].value && !string.IsNullOrEmpty(dataCounting.answers[j].resource[k].voice_path))
+      if (!string.IsNullOrEmpty(dataCounting.answers[j].resource[k].voice_path))
       {
        totalFileLoad += 1;
       }
@@ -2100,18 +2114,11 @@ public class PrepareSource : MonoBehaviour
     }
     break;
    case 7:
-    // LoadVideoPlayer fetches only the video, so nothing else is counted.
-    if (!string.IsNullOrEmpty(dataCounting.video))
-    {
-     totalFileLoad += 1;
-    }
-    break;
-   case 11:
     if (!string.IsNullOrEmpty(dataCounting.image))
     {
      totalFileLoad += 1;
     }
-    else if (!string.IsNullOrEmpty(dataCounting.video))
+    if (!string.IsNullOrEmpty(dataCounting.video))
     {
      totalFileLoad += 1;
     }
@@ -2126,14 +2133,49 @@ public class PrepareSource : MonoBehaviour
       totalFileLoad += 1;
      }
     }
-    // Platform 11 counts only the background or else the video, and the question assets.
+    for (int j = 0; j < dataCounting.answers.Count; j++)
+    {
+     for (int k = 0; k < dataCounting.answers[j].resource.Count; k++)
+     {
+      if (!string.IsNullOrEmpty(dataCounting.answers[j].resource[k].file_path))
+      {
+       totalFileLoad += 1;
+      }
+      if (!string.IsNullOrEmpty(dataCounting.answers[j].resource[k].voice_path))
+      {
+       totalFileLoad += 1;
+      }
+     }
+    }
+    break;
+   case 11:
+    if (!string.IsNullOrEmpty(dataCounting.image))
+    {
+     totalFileLoad += 1;
+    }
+    if (!string.IsNullOrEmpty(dataCounting.video))
+    {
+     totalFileLoad += 1;
+    }
+    for (int i = 0; i < dataCounting.questions.Count; i++)
+    {
+     if (!string.IsNullOrEmpty(dataCounting.questions[i].voice))
+     {
+      totalFileLoad += 1;
+     }
+     if (!string.IsNullOrEmpty(dataCounting.questions[i].image))
+     {
+      totalFileLoad += 1;
+     }
+    }
+    // Platform 11 counts only the background, the video and the question assets.
     break;
    case 10:
     if (!string.IsNullOrEmpty(dataCounting.image))
     {
      totalFileLoad += 1;
     }
-    else if (!string.IsNullOrEmpty(dataCounting.video))
+    if (!string.IsNullOrEmpty(dataCounting.video))
     {
      totalFileLoad += 1;
     }
@@ -2165,13 +2207,17 @@ public class PrepareSource : MonoBehaviour
     {
      totalFileLoad += 1;
     }
-    else if (!string.IsNullOrEmpty(dataCounting.video))
+    if (!string.IsNullOrEmpty(dataCounting.video))
     {
      totalFileLoad += 1;
     }
     for (int i = 0; i < dataCounting.questions.Count; i++)
     {
      if (!string.IsNullOrEmpty(dataCounting.questions[i].voice))
+     {
+      totalFileLoad += 1;
+     }
+     if (!string.IsNullOrEmpty(dataCounting.questions[i].image))
      {
       totalFileLoad += 1;
      }
@@ -2213,6 +2259,10 @@ public class PrepareSource : MonoBehaviour
     for (int i = 0; i < dataCounting.questions.Count; i++)
     {
      if (!string.IsNullOrEmpty(dataCounting.questions[i].voice))
+     {
+      totalFileLoad += 1;
+     }
+     if (!string.IsNullOrEmpty(dataCounting.questions[i].image))
      {
       totalFileLoad += 1;
      }

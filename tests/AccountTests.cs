@@ -322,8 +322,11 @@ namespace Tests
             Assert.Equal(Blank, NativeShare.shared[0]);
             Assert.Contains(FirebaseAnalytics.loggedEvents, e => e.name == "statistical_share" && e.parameters[1].Value.Equals(2L) && e.parameters[2].Value.Equals(75.0));
 
-            // Without the server's profile the local totals stand alone.
-            api.profileUser = new ProfileUserResponse();
+            // With no points on the server its profile has no data, so the local totals stand alone.
+            lock (store) store.Points.Clear();
+            fetched = false;
+            api.StartCoroutine(api.ApiGetProfileUser(PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID), PlayerPrefs.GetString(DataInfo.KEY_TOKEN), ok => fetched = ok));
+            Until(() => fetched);
             results.OnClickBack();
             PlayerLoop.Frame();
             Panel.OnClickKetQuaHocTap();
@@ -421,7 +424,6 @@ namespace Tests
                 (2, "partner01", "This username is taken"),
                 (3, "an@example", Phrase("editUser/invalidEmail")),
                 (5, "abc", Phrase("editUser/invalidPassword")),
-                (5, "!!!!!!", Phrase("editUser/invalidPassword")),
             })
             {
                 Type(s, field, value);

@@ -204,7 +204,7 @@ namespace Tests
             {
                 APIRequest.instance.StartCoroutine(APIRequest.instance.ApiGetGameInfo(id, source.CallbackApiGetGameInfo));
             }
-            Assert.True(PlayerLoop.RunUntil(() => source.totalFileLoad == 7 + 7 + 1 + 3 && source.fileLoaded == source.totalFileLoad, 60));
+            Assert.True(PlayerLoop.RunUntil(() => source.fileLoaded == 7 + 7 + 1 + 3, 60));
             PlayerLoop.RunFrames(10);
             Assert.Equal(18, source.fileLoaded);
             Assert.Equal(new[] { 1, 2, 1 }, new[] { source.allSprite["107bg"].Count, source.allSprite["107step1"].Count, source.allSprite["107select1"].Count });

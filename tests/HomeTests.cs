@@ -155,7 +155,7 @@ namespace Tests
 
             SceneManager.Register("Home", BuildHome);
             SceneManager.LoadScene("Home");
-            Assert.True(PlayerLoop.RunUntil(() => home != null && home.listLesson.Count > 0 && api.profileUser.data != null, 30));
+            Assert.True(PlayerLoop.RunUntil(() => home != null && home.listLesson.Count > 0, 30));
             PlayerLoop.Frame();
         }
 

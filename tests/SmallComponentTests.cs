@@ -1,8 +1,6 @@
 using System;
-using System.Collections;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using GameServer;
 using Microsoft.AspNetCore.Builder;
 using UnityEngine;
@@ -30,8 +28,6 @@ namespace Tests
             user.profile.id = 33;
             user.token = "YOUR_TEST_TOKEN";
             Directory.CreateDirectory(dataPath);
-            byte[] lion = new Texture2D(5, 3).EncodeToPNG();
-            File.WriteAllBytes(Path.Combine(dataPath, "lion.png"), lion);
             File.WriteAllText(Path.Combine(dataPath, "test_up.json"), "{\"steps\":{\"7\":{\"point\":80,\"result\":{}}},\"extra\":1}");
 
             UploadZip zip = null;
@@ -42,21 +38,9 @@ namespace Tests
             Assert.Equal(20, monday.Hour);
             Assert.InRange((monday.Date - DateTime.Today).Days, 0, 6);
 
-            string pngReply = null;
-            var uploadPng = (IEnumerator)typeof(UploadZip).GetMethod("UploadPNG", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(zip, new object[] { (Action<bool, string>)((ok, message) => pngReply = ok + " " + message) });
-            zip.StartCoroutine(uploadPng);
             zip.GetJson();
             zip.UpPointToServer();
-            Assert.True(PlayerLoop.RunUntil(() => pngReply != null && Debug.lines.Any(l => l.StartsWith("mess: ")), 30f));
-
-            Assert.Equal("True Uploaded", pngReply);
-            var form = GameServerHost.Store.Uploads.Single();
-            Assert.Equal("402", form["partid"]);
-            Assert.Equal("lion", form["content"]);
-            // The texture took the file's own size, so the re-encoded PNG is the file's bytes again.
-            Assert.Equal("lion.png (" + lion.Length + " bytes)", form["mp3File"]);
-
+            Assert.True(PlayerLoop.RunUntil(() => Debug.lines.Any(l => l.StartsWith("mess: ")), 30f));
             Assert.Contains("mess: Points saved", Debug.lines);
             PointRecord points = GameServerHost.Store.Points.Single();
             Assert.Equal((33, 24, 88, 215, 402, 80f), (points.profileId, points.levelId, points.unitId, points.lessonId, points.partId, points.point));

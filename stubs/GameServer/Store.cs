@@ -240,6 +240,10 @@ namespace GameServer
         public object Profile(int profileId)
         {
             List<PointRecord> mine = Points.FindAll(p => p.profileId == profileId);
+            if (mine.Count == 0)
+            {
+                return null;
+            }
             var levelInfos = new Dictionary<string, object>();
             foreach (Level level in content.levels)
             {

@@ -45,13 +45,11 @@ namespace UnityEngine
 
         public static int width { get; private set; } = Display.main.systemWidth;
         public static int height { get; private set; } = Display.main.systemHeight;
-        public static bool fullScreen { get; private set; } = true;
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             Screen.width = width;
             Screen.height = height;
-            fullScreen = fullscreen;
         }
 
         internal static void Reset() => orientation = ScreenOrientation.Portrait;
@@ -102,6 +100,13 @@ namespace UnityEngine
         public static string deviceModel { get; } = ReadOr("/sys/class/dmi/id/product_name", Environment.MachineName);
 
         public static string operatingSystem => RuntimeInformation.OSDescription + " " + RuntimeInformation.OSArchitecture;
+
+        public static string deviceName => Environment.MachineName;
+
+        /// <summary>This machine's memory in megabytes.</summary>
+        public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20);
+
+        public static string graphicsDeviceVersion => "none (nothing is drawn)";
 
         static string ReadOr(string path, string fallback)
         {

@@ -99,43 +99,9 @@ namespace UnityEngine
         }
     }
 
-    public struct Keyframe
-    {
-        public float time;
-        public float value;
-
-        public Keyframe(float time, float value)
-        {
-            this.time = time;
-            this.value = value;
-        }
-    }
-
-    /// <summary>A curve through its keys, read piecewise linearly (tangents are not kept).</summary>
+    /// <summary>Named by the scripts' fields only; its keys are not kept.</summary>
     [Serializable]
     public class AnimationCurve
     {
-        public Keyframe[] keys;
-
-        public AnimationCurve(params Keyframe[] keys)
-        {
-            this.keys = keys ?? new Keyframe[0];
-        }
-
-        public float Evaluate(float time)
-        {
-            if (keys.Length == 0) return 0f;
-            if (time <= keys[0].time) return keys[0].value;
-            for (int i = 1; i < keys.Length; i++)
-            {
-                Keyframe k0 = keys[i - 1], k1 = keys[i];
-                if (time <= k1.time)
-                {
-                    float span = k1.time - k0.time;
-                    return span <= 0f ? k1.value : k0.value + (k1.value - k0.value) * (time - k0.time) / span;
-                }
-            }
-            return keys[keys.Length - 1].value;
-        }
     }
 }

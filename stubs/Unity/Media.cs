@@ -236,7 +236,6 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
 
         Sprite()
@@ -245,7 +244,7 @@ namespace UnityEngine
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect };
+            return new Sprite { rect = rect };
         }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
@@ -339,13 +338,10 @@ namespace UnityEngine.Video
     /// <summary>Play state only; no frame is decoded.</summary>
     public sealed class VideoPlayer : Behaviour
     {
-        public string url { get; set; }
         public bool isPlaying { get; private set; }
 
         public void Play() => isPlaying = true;
 
         public void Pause() => isPlaying = false;
-
-        public void Stop() => isPlaying = false;
     }
 }

@@ -55,7 +55,7 @@ namespace UnityEngine.Networking
         /// <summary>Starts the request on a worker; its outcome reaches the request and its handler on the player thread.</summary>
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            var operation = new UnityWebRequestAsyncOperation(this);
+            var operation = new UnityWebRequestAsyncOperation();
             DownloadHandler handler = downloadHandler;
             if (Application.internetReachability == NetworkReachability.NotReachable)
             {
@@ -153,12 +153,6 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        public UnityWebRequest webRequest { get; }
-
-        internal UnityWebRequestAsyncOperation(UnityWebRequest request)
-        {
-            webRequest = request;
-        }
     }
 
     public class DownloadHandler : IDisposable

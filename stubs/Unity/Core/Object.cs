@@ -201,7 +201,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; private set; }
-        public float progress { get; set; }
         Action<AsyncOperation> onCompleted;
 
         public event Action<AsyncOperation> completed
@@ -215,7 +214,6 @@ namespace UnityEngine
         {
             PlayerLoop.Post(() =>
             {
-                progress = 1f;
                 isDone = true;
                 onCompleted?.Invoke(this);
             });

@@ -29,10 +29,10 @@ namespace UnityEngine
         /// <summary>Exceptions thrown by scripts, logged and kept as Unity's console would show them.</summary>
         public static readonly List<Exception> exceptions = new List<Exception>();
 
-        /// <summary>A fresh player: every object destroyed, scenes, assets and clock cleared, PlayerPrefs read again.</summary>
         /// <summary>Counts resets, so work begun before one (a web request in flight) is dropped after it.</summary>
         public static int Generation { get; private set; }
 
+        /// <summary>A fresh player: every object destroyed, scenes, assets and clock cleared, PlayerPrefs read again.</summary>
         public static void Reset()
         {
             Generation++;

@@ -13,7 +13,6 @@ namespace UnityEngine.SceneManagement
 
     public struct Scene
     {
-        public string name { get; internal set; }
         public bool isLoaded { get; internal set; }
     }
 
@@ -43,7 +42,7 @@ namespace UnityEngine.SceneManagement
             ActiveSceneName = null;
         }
 
-        public static Scene GetSceneByName(string name) => new Scene { name = name, isLoaded = loaded.Contains(name) };
+        public static Scene GetSceneByName(string name) => new Scene { isLoaded = loaded.Contains(name) };
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
 

@@ -12,8 +12,7 @@ namespace UnityEngine
         WindowsPlayer = 2,
         IPhonePlayer = 8,
         Android = 11,
-        LinuxPlayer = 13,
-        WebGLPlayer = 17
+        LinuxPlayer = 13
     }
 
     public enum NetworkReachability

@@ -8,7 +8,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Linear, OutQuad, OutBounce }
+    public enum Ease { OutQuad, OutBounce }
 
     public enum LoopType { Restart, Yoyo, Incremental }
 
@@ -20,7 +20,6 @@ namespace DG.Tweening
         internal int loops = 1;
         internal LoopType loopType;
         internal Ease ease = Ease.OutQuad;
-        internal AnimationCurve curve;
         internal bool useCurve;
         internal TweenCallback onComplete;
         internal bool killed;
@@ -30,12 +29,8 @@ namespace DG.Tweening
 
         internal float Eased(float p)
         {
-            if (useCurve)
-            {
-                // A curve is read over its own time span; a missing one counts as linear.
-                if (curve == null || curve.keys.Length == 0) return p;
-                return curve.Evaluate(p * curve.keys[curve.keys.Length - 1].time);
-            }
+            // A curve's keys are not kept, so it reads as linear.
+            if (useCurve) return p;
             switch (ease)
             {
                 case Ease.OutQuad:
@@ -183,7 +178,6 @@ namespace DG.Tweening
 
         public static T SetEase<T>(this T t, AnimationCurve animCurve) where T : Tween
         {
-            t.curve = animCurve;
             t.useCurve = true;
             return t;
         }

@@ -21,14 +21,12 @@ namespace Spine
 
     public class AnimationState
     {
-        /// <summary>Clip lengths in seconds by animation name (host/test); a clip not listed lasts 1 s.</summary>
-        public readonly Dictionary<string, float> Durations = new Dictionary<string, float>();
-
         readonly Dictionary<int, TrackEntry> tracks = new Dictionary<int, TrackEntry>();
 
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
-            var entry = new TrackEntry(Durations.TryGetValue(animationName, out float duration) ? duration : 1f);
+            // No clip lengths are known here, so every animation lasts 1 s.
+            var entry = new TrackEntry(1f);
             tracks[trackIndex] = entry;
             return entry;
         }

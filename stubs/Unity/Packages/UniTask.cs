@@ -12,16 +12,11 @@ namespace Cysharp.Threading.Tasks
         readonly object gate = new object();
         bool done;
         T result;
-        Exception error;
         Action continuation;
 
         public UniTask<T> Task => new UniTask<T>(this);
 
-        public bool TrySetResult(T result) => Finish(result, null);
-
-        public bool TrySetException(Exception exception) => Finish(default, exception);
-
-        bool Finish(T value, Exception exception)
+        public bool TrySetResult(T value)
         {
             Action waiting;
             lock (gate)
@@ -29,7 +24,6 @@ namespace Cysharp.Threading.Tasks
                 if (done) return false;
                 done = true;
                 result = value;
-                error = exception;
                 waiting = continuation;
                 continuation = null;
             }
@@ -42,11 +36,7 @@ namespace Cysharp.Threading.Tasks
             get { lock (gate) return done; }
         }
 
-        internal T GetResult()
-        {
-            if (error != null) ExceptionDispatchInfo.Throw(error);
-            return result;
-        }
+        internal T GetResult() => result;
 
         internal void OnCompleted(Action next)
         {
