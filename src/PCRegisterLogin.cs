@@ -128,17 +128,20 @@ public class PCRegisterLogin : MonoBehaviour
         int userId = GetIntPlayerPref(DataInfo.KEY_USER_ID);
         string accToken = GetStringPlayerPref(DataInfo.KEY_TOKEN);
         MainInfo info = APIRequest.instance.userInfo.info;
-        StartCoroutine(APIRequest.instance.ApiActiveCodeUpdateInfo(phone, userId, accToken, info.active_code, info.voucher_id, UpdateUserInfoSuccess));
+        StartCoroutine(APIRequest.instance.ApiActiveCodeUpdateInfo(phone, userId, accToken, info.active_code, info.voucher_id,
+            (res, res1) => UpdateUserInfoSuccess(res, userId, accToken, fullname, address)));
     }
 
     /// <summary>
-    /// Failure returns without any visible feedback.
+    /// Failure returns without any visible feedback. Success saves the typed full name, then the
+    /// address, and Home opens whatever those saves answer.
     /// </summary>
-    private void UpdateUserInfoSuccess(bool res, string res1)
+    private void UpdateUserInfoSuccess(bool res, int userId, string accToken, string fullname, string address)
     {
         if (res)
         {
-            NextToSceneHome();
+            StartCoroutine(APIRequest.instance.ApiUpdateUserInfo(userId, accToken, 0, (res1, res2) =>
+                StartCoroutine(APIRequest.instance.ApiUpdateUserInfo(userId, accToken, 4, (res3, res4) => NextToSceneHome(), address: address)), fullName: fullname));
             return;
         }
     }

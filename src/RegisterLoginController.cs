@@ -196,6 +196,10 @@ public class RegisterLoginController : MonoBehaviour
 	{
 		birthday = form.profile.date.calendar.GetStringDate();
 		Debug.Log(birthday);
+		// The account was made with a placeholder birthday; the picked one replaces it, the name and gender kept.
+		UserProfile profile = APIRequest.instance.userInfo.users[0];
+		StartCoroutine(APIRequest.instance.ApiUpdateProfileInfo(profile.profile_name, birthday, profile.gender, new byte[0],
+			GetIntPlayerPref(DataInfo.KEY_PROFILE_ID), GetStringPlayerPref(DataInfo.KEY_TOKEN), (res, res1) => { }));
 
 		ActiveWhenChooseBirthday();
 

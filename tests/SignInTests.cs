@@ -204,6 +204,16 @@ namespace Tests
         }
 
         [Fact]
+        public void Job4_TrialSignUpSendsThePickedBirthday()
+        {
+            rlc.ShowRegister();
+            Until(() => Shown(f.profile));
+            f.profile.date.calendar.selectedDate = new DateTime(2018, 2, 3);
+            rlc.GetBirthday();
+            Until(() => Me.profile.birthday == "2018-02-03");
+        }
+
+        [Fact]
         public void Job6_PhoneAndCodeSignIn()
         {
             PhoneNumbersController t2 = f.login.type_2;
@@ -324,6 +334,22 @@ namespace Tests
             pc.PCLoginByUserNameAndPassword();
             Until(Home);
             Assert.Equal("kid01", Me.username);
+        }
+
+        [Fact]
+        public void Job9_PcConfirmFormSavesNameAndAddress()
+        {
+            PCConfirmUserInfo c = pc.form.confirmInfo;
+            lock (store) store.AddActiveCode("PC-7", 7, "0966666666");
+            pc.PCShowActiveCode();
+            pc.form.activeCode._code.text = "PC-7";
+            pc.PCLoginByActiveCode();
+            Until(() => Shown(pc.form.activeCode._panelSuccess));
+            pc.GoToConfirmPanel();
+            (c._fullName.text, c._phone.text, c._address.text) = ("Le Van Cuong", "0966666666", "Hue");
+            pc.ConfirmUserInfo();
+            Until(Home);
+            Assert.Equal(("Le Van Cuong", "Hue"), (Me.full_name, Me.address));
         }
 
         [Fact]
