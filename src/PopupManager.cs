@@ -75,8 +75,7 @@ public class PopupManager : MonoBehaviour
     {
         if (parent)
         {
-            // The background is moved under the caller's transform and stays there, so later calls
-            // without a parent still draw it in that spot.
+            // The background is moved under the caller's transform until the dialog closes.
             Instance.background.transform.SetParent(parent);
         }
 
@@ -159,6 +158,7 @@ public class PopupManager : MonoBehaviour
         okDialogObject.SetActive(false);
         yesNoDialogObject.SetActive(false);
         background.SetActive(false);
+        background.transform.SetParent(transform);
         showingDialog = false;
     }
 
@@ -167,6 +167,7 @@ public class PopupManager : MonoBehaviour
         okDialogObject.SetActive(false);
         yesNoDialogObject.SetActive(false);
         background.SetActive(false);
+        background.transform.SetParent(transform);
         showingDialog = false;
     }
 }

@@ -203,6 +203,8 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
     public void OnClickQuitGame()
     {
         HomeManager.instance.PanelHome.SetActive(true);
+        Time.timeScale = 1;
+        SoundManager.instance.PlayFxAndMusic();
         SceneManager.UnloadSceneAsync("Game");
     }
 
@@ -276,7 +278,7 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
 
     /// <summary>
     /// Does nothing while the rating scene is loaded. Otherwise it toggles the quit panel: it
-    /// pauses and creates the panel if there is none, or calls with false and destroys it.
+    /// pauses and creates the panel if there is none, or destroys it and calls with false.
     /// </summary>
     private void CheckAndCreatePanelQuit(Action<bool> action)
     {
@@ -290,8 +292,8 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
             }
             else
             {
+                DestroyImmediate(checkPanelQuitExist);
                 action(false);
-                Destroy(checkPanelQuitExist);
             }
         }
 

@@ -107,8 +107,9 @@ namespace Tests
         {
             GameObject popup = GameObject.NewPrefab("PopupManager"), spinner = GameObject.NewPrefab("CircleLoading");
             var p = popup.AddComponent<PopupManager>();
-            Transform t = popup.transform;
-            (p.background, p.okDialogObject, p.yesNoDialogObject, p.FailImg, p.TrueImg) = (Child("Background", t), Child("Ok", t), Child("YesNo", t), Child("Fail", t), Child("True", t));
+            // The boxes and all their texts lie on the background.
+            Transform t = Child("Background", popup.transform).transform;
+            (p.background, p.okDialogObject, p.yesNoDialogObject, p.FailImg, p.TrueImg) = (t.gameObject, Child("Ok", t), Child("YesNo", t), Child("Fail", t), Child("True", t));
             Fields<TextMeshProUGUI>(p, t, "okLabel", "yesLabel", "noLabel");
             (p.dialogTitle, p.dialogText) = (new[] { Label("Title", t) }, new[] { Label("Text", t) });
             spinner.AddComponent<WaitingCycle>().load = Child("Load", spinner.transform);
@@ -503,6 +504,24 @@ namespace Tests
             Assert.False(PhoneValidateController.isLoadedAdditiveType || PhoneValidateController.getOTPDirectly);
             s.OnClickBtnDevices();
             Assert.Equal("Devices(Clone)", LastName(s));
+        }
+
+        [Fact]
+        public void AfterThePhoneCheckFromSettingsEndsTheNextDialogInHomeShows()
+        {
+            Home(u => u.phone_validated = 0);
+            UserConfigForm s = OpenSettings();
+            s.OnClickBtnDevices();
+            PopupManager.Instance.DismissDialog(false);
+            Until(() => check != null && check.updatePhone.panel_2.activeSelf);
+            lock (store) check.updatePhone.otp.text = store.LastOtp("0912345678");
+            check.ConfirmOTP();
+            Until(() => PopupManager.Instance.okDialogObject.activeSelf);
+            PopupManager.Instance.DismissDialog(true);
+            Until(() => !SceneManager.GetSceneByName("PhoneValidate").isLoaded);
+            s.OnClickBtnLogOut();
+            Assert.True(PopupManager.Instance.yesNoDialogObject.activeInHierarchy && PopupManager.Instance.dialogText[0].gameObject.activeInHierarchy);
+            Assert.Equal(Phrase("message/wantLogout"), Dialog);
         }
 
         [Fact]

@@ -277,7 +277,7 @@ namespace Tests
             play.OnClickQuitGame();
             Assert.True(PlayerLoop.RunUntil(() => !Loaded("Game") && home.PanelHome.activeSelf, 5));
 
-            // The landscape loading screen, even after time was left paused: bird, turn, then nextScene.
+            // The landscape loading screen, even with time paused: bird, turn, then nextScene.
             (Time.timeScale, Screen.orientation) = (0, ScreenOrientation.Portrait);
             ShowLoadingController loader = null;
             PlayerLoop.Build(() =>
@@ -291,6 +291,38 @@ namespace Tests
             Assert.True(PlayerLoop.RunUntil(() => Loaded("GamePlay"), 10));
             Assert.Equal(ScreenOrientation.LandscapeLeft, Screen.orientation);
             Screen.orientation = ScreenOrientation.Portrait;
+        }
+
+        [Fact]
+        public void PausingAgainByButtonOrEscapeResumesTimeAndMusic()
+        {
+            Open(true, (109, 7));
+            Assert.True(Playing(1));
+            AudioSource music = SoundManager.instance.musicSource;
+            (music.clip, music.loop) = (AudioClip.Create("music", 100, 1, 1000, false), true);
+            music.Play();
+            foreach (Action press in new Action[] { play.buttonPause.GetComponent<Button>().onClick.Invoke, () => Input.SetKeyDown(KeyCode.Escape) })
+            {
+                press();
+                PlayerLoop.Frame();
+                Assert.Equal((0f, false), (Time.timeScale, music.isPlaying));
+                press();
+                PlayerLoop.Frame();
+                Assert.Equal((1f, true), (Time.timeScale, music.isPlaying));
+            }
+        }
+
+        [Fact]
+        public void AfterPauseAndQuitAnotherPartStartedFromHomeLoads()
+        {
+            Open(true, (109, 7));
+            Assert.True(Playing(1));
+            play.buttonPause.GetComponent<Button>().onClick.Invoke();
+            play.OnClickQuitGame();
+            Assert.True(PlayerLoop.RunUntil(() => !Loaded("Game"), 5));
+            part.OnclickPart();
+            Assert.True(Playing(3));
+            Assert.True(play.gameRoot.GetChild(0).gameObject.activeSelf);
         }
 
         [Fact]

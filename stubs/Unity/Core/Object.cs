@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Object: names, Unity's "destroyed == null", Destroy and Instantiate (cloning a tree with its references remapped).
+// Stand-in for UnityEngine.Object: names, Unity's "destroyed == null", Destroy, DestroyImmediate and Instantiate (cloning a tree with its references remapped).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -39,6 +39,12 @@ namespace UnityEngine
             if (IsNull(obj) || obj.destroyQueued) return;
             obj.destroyQueued = true;
             PlayerLoop.QueueDestroy(obj);
+        }
+
+        /// <summary>Destruction at once: the object and its children compare equal to null from here on.</summary>
+        public static void DestroyImmediate(Object obj)
+        {
+            if (!IsNull(obj)) obj.DestroyNow();
         }
 
         internal virtual void DestroyNow()
