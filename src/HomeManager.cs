@@ -58,6 +58,8 @@ public class HomeManager : MonoBehaviour
     public Transform contentLevel, contentUnit, contentLevelDetail, contentPart;
     // The parent's account panel; its root carries the PanelUnitIconsController it expects.
     public GameObject PanelAccountDetailPrefab;
+    // The lesson reward (gift box and sticker), opened over canvas2 when a lesson gets its first score.
+    public GameObject PanelAddStickerPrefab;
     private List<APIRequest.PartItem> listPart = new List<APIRequest.PartItem>();
 
     public string urlSticker;
@@ -89,7 +91,7 @@ public class HomeManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Reads back the signed-in user's VIP days, the saved scores and the chosen level, asks for
+    /// Reads back the signed-in user's VIP days, the saved scores and the chosen level, waits for
     /// the profile, then builds the level buttons and the chosen level's units and lessons.
     /// </summary>
     private IEnumerator Start()
@@ -102,7 +104,7 @@ public class HomeManager : MonoBehaviour
         // text that Home_Lesson and Home_Part read with float.Parse.
         dicTotalLesson = JsonConvert.DeserializeObject<Dictionary<string, string>>(PlayerPrefs.GetString("dicTotalLesson", "{}"));
         dicTotalPart = JsonConvert.DeserializeObject<Dictionary<string, string>>(PlayerPrefs.GetString("dicTotalPart", "{}"));
-        StartCoroutine(APIRequest.instance.ApiGetProfileUser(PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID, -1), PlayerPrefs.GetString(DataInfo.KEY_TOKEN, ""), ok => { }));
+        yield return APIRequest.instance.ApiGetProfileUser(PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID, -1), PlayerPrefs.GetString(DataInfo.KEY_TOKEN, ""), ok => { });
 
         List<APIRequest.LevelItem> levels = null;
         yield return APIRequest.instance.ApiGetListLevel(productId, (ok, list) => levels = list);
@@ -130,6 +132,11 @@ public class HomeManager : MonoBehaviour
             yield break;
         }
         listLesson.Clear();
+        LevelInfo server = null;
+        if (APIRequest.instance.profileUser.data != null)
+        {
+            APIRequest.instance.profileUser.data.levelInfos.TryGetValue(idLevel.ToString(), out server);
+        }
         foreach (APIRequest.UnitItem unitItem in units)
         {
             GameObject unit = Instantiate(unitPrefab, contentUnit);
@@ -150,9 +157,11 @@ public class HomeManager : MonoBehaviour
                 lesson.indexLesson = listLesson.Count;
                 lesson.nameActivity = item.name;
                 lesson.Sticker.GetComponent<StickerDetail>().urlImg = string.IsNullOrEmpty(item.sticker) ? "" : LocalPathUtils.GetURLString(item.sticker);
-                // The first lesson and any after a scored one are open; the rest keep their lock.
+                // The first lesson and any after a scored one (saved here or finished on the server)
+                // are open; the rest keep their lock.
                 Home_Lesson before = listLesson.Count > 0 ? listLesson[listLesson.Count - 1].GetComponent<Home_Lesson>() : null;
-                lesson.LockAndStar.SetActive(before != null && !dicTotalLesson.ContainsKey(before.idLevel.ToString() + before.idUnit + before.idLesson));
+                lesson.LockAndStar.SetActive(before != null && !dicTotalLesson.ContainsKey(before.idLevel.ToString() + before.idUnit + before.idLesson)
+                    && (server == null || !server.lessonFinished.Contains(before.idLesson)));
                 lesson.FillStar();
                 listLesson.Add(lesson.gameObject);
 
@@ -272,6 +281,8 @@ public class HomeManager : MonoBehaviour
 
     /// <summary>
     /// Hides home and opens the Game scene over it, or tells the user the part could not be fetched.
+    /// A free user's new part counts toward the daily limit that Home_Part checks; the first one
+    /// starts its window.
     /// </summary>
     public void CallbackListGame(bool isSuccess)
     {
@@ -282,6 +293,14 @@ public class HomeManager : MonoBehaviour
             popUp.GetComponent<PanelPopUpThongBaoUnLock>().popUp1.SetActive(true);
             popUp.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text = Lean.Localization.LeanLocalization.GetTranslationText("message/networkDisconnected");
             return;
+        }
+        if (vipDay <= 0 && isStartPartNew)
+        {
+            if (PlayerPrefs.GetString("TimeUnlockPart", "") == "")
+            {
+                PlayerPrefs.SetString("TimeUnlockPart", DateTime.Now.ToString());
+            }
+            PlayerPrefs.SetInt("IndexPartMax", PlayerPrefs.GetInt("IndexPartMax", 0) + 1);
         }
         PanelHome.SetActive(false);
         SceneManager.LoadSceneAsync("Game", LoadSceneMode.Additive);
@@ -307,7 +326,8 @@ public class HomeManager : MonoBehaviour
             idLevel, idUnit, idLesson, idPart, point, (ok, message) => Debug.Log("UpPoint " + ok + ": " + message));
         dicTotalPart[idLevel.ToString() + idUnit + idLesson + idPart] = point.ToString();
         PlayerPrefs.SetString("dicTotalPart", JsonConvert.SerializeObject(dicTotalPart));
-        // The lesson's score, read by Home_Lesson, is its parts' average once every part has one.
+        // The lesson's score, read by Home_Lesson, is its parts' average once every part has one;
+        // the first time it has one, the reward opens.
         string lessonKey = idLevel.ToString() + idUnit + idLesson;
         float total = 0;
         int scored = 0;
@@ -321,6 +341,10 @@ public class HomeManager : MonoBehaviour
         }
         if (scored > 0 && scored == contentPart.childCount)
         {
+            if (!dicTotalLesson.ContainsKey(lessonKey))
+            {
+                Instantiate(PanelAddStickerPrefab, canvas2.transform);
+            }
             dicTotalLesson[lessonKey] = (total / scored).ToString();
             PlayerPrefs.SetString("dicTotalLesson", JsonConvert.SerializeObject(dicTotalLesson));
         }

@@ -71,6 +71,8 @@ namespace Tests
                 home.productId = 0; // no roadmap: these tests start at the part
                 home.PanelHome = Child("PanelHome", home.transform);
                 home.Loadding1 = Child("Loading", home.transform);
+                home.canvas2 = Child("Canvas2", home.transform);
+                home.PanelAddStickerPrefab = Prefab("AddSticker");
                 home.PanelPopUpPanelThongBao = notice;
                 home.contentPart = Child("Parts", home.PanelHome.transform).transform;
                 part = Make<Home_Part>("Part", home.contentPart);

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 10 and 11: the Home roadmap from the game server stand-in, and its lock rules.</summary>
+    /// <summary>Jobs 10 and 11: the Home roadmap from the game server stand-in, and its lock rules; job 19: the reward opening.</summary>
     public class HomeTests : PlayerTest
     {
         HomeManager home;
@@ -96,6 +96,9 @@ namespace Tests
             part.PartVisible = Child("Hidden", part.transform);
             part.ImgComplete = Off(Child("Complete", part.transform));
             part.PanelPopUpPanelThongBao = popup.gameObject;
+            var reward = Prefab<PanelAddSticker>("AddSticker");
+            reward.ImageFake = Off(Child("Fake", reward.transform));
+            reward.GroupChon1 = Off(Child("Choose", reward.transform));
 
             var icons = Prefab<PanelUnitIconsController>("Account");
             icons.gift = Child("Gift", icons.transform);
@@ -128,6 +131,7 @@ namespace Tests
             home.textUnLockUnitHocTrongTuan = "Enough new lessons this week!";
             (home.levelPrefab, home.unitPrefab, home.lessonPrefab, home.itemLevelPrefab, home.partPrefab) = (level.gameObject, unit.gameObject, slot, item.gameObject, part.gameObject);
             home.PanelAccountDetailPrefab = icons.gameObject;
+            home.PanelAddStickerPrefab = reward.gameObject;
             Make<DemoSendNotify>("Notify");
         }
 
@@ -166,7 +170,7 @@ namespace Tests
         List<Home_Part> ShowParts(Action tap)
         {
             tap();
-            Assert.True(PlayerLoop.RunUntil(() => home.PanelPart.activeSelf, 30));
+            Assert.True(PlayerLoop.RunUntil(() => home.PanelPart.activeSelf && !home.Loadding1.activeSelf, 30));
             PlayerLoop.Frame();
             Assert.Empty(PlayerLoop.exceptions);
             return home.contentPart.Cast<Transform>().Select(t => t.GetComponent<Home_Part>()).ToList();
@@ -184,6 +188,19 @@ namespace Tests
             home.isClickPart = false;
             part.OnclickPart();
             return home.isClickPart && HomeManager.idPart == part.idPart && home.part_Code == part.partCode && home.Loadding1.activeSelf;
+        }
+
+        static bool InGame => SceneManager.GetSceneByName("Game").isLoaded;
+
+        int Rewards => home.canvas2.transform.Cast<Transform>().Count(t => t.GetComponent<PanelAddSticker>() != null);
+
+        /// <summary>Taps the part, and once its Game scene is open, ends it as its last activity does: the score goes up and home shows.</summary>
+        void Play(Home_Part part)
+        {
+            Assert.True(Tap(part));
+            Assert.True(PlayerLoop.RunUntil(() => InGame, 30));
+            home._StartUpPoint = true;
+            Assert.True(PlayerLoop.RunUntil(() => !InGame && home.PanelHome.activeSelf, 30));
         }
 
         [Fact]
@@ -331,6 +348,49 @@ namespace Tests
             Assert.False(Tap(parts[1]));
             home.PanelPart.transform.GetChild(1).GetChild(0).GetChild(2).GetComponent<Button>().onClick.Invoke();
             Assert.Equal((true, 2, "L1U01B01P02"), (home.isClickPart, HomeManager.idPart, home.part_Code));
+        }
+
+        [Fact]
+        public void AFreeUserStartsTwoNewPartsADayAndStillReplaysACompletedOne()
+        {
+            OpenHome();
+            List<Home_Part> parts = OpenLesson(0);
+            Play(parts[0]);
+            Play(parts[1]);
+            Assert.False(Tap(OpenLesson(1).Single()));
+            PlayerLoop.RunFrames(2);
+            Assert.Equal(("UserFree(Clone)", false), (home.canvas2.transform.Cast<Transform>().Last().name, InGame));
+            Assert.True(Tap(OpenLesson(0)[0]));
+            Assert.True(PlayerLoop.RunUntil(() => InGame, 30));
+            Assert.Equal(2, PlayerPrefs.GetInt("IndexPartMax"));
+        }
+
+        [Fact]
+        public void TheLessonRewardOpensOnceWhenItsLastPartIsScored()
+        {
+            OpenHome(vipDays: 30);
+            List<Home_Part> parts = OpenLesson(0);
+            Play(parts[0]);
+            Assert.Equal(0, Rewards);
+            Play(parts[1]);
+            Assert.Equal(1, Rewards);
+            PlayerLoop.Frame();
+            Assert.True(home.canvas2.GetComponentInChildren<PanelAddSticker>().GroupChon1.activeSelf);
+            Play(parts[1]);
+            Assert.Equal(1, Rewards);
+        }
+
+        [Fact]
+        public void LessonsFinishedOnTheServerOpenTheNextOnAFreshDevice()
+        {
+            OpenHome();
+            List<Home_Part> parts = OpenLesson(0);
+            Play(parts[0]);
+            Play(parts[1]);
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(dataPath, "device2"));
+            PlayerLoop.Reset();
+            OpenHome();
+            Assert.Equal((false, true), (Lesson(1).LockAndStar.activeSelf, Lesson(2).LockAndStar.activeSelf));
         }
     }
 }
