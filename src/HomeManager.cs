@@ -132,11 +132,7 @@ public class HomeManager : MonoBehaviour
             yield break;
         }
         listLesson.Clear();
-        LevelInfo server = null;
-        if (APIRequest.instance.profileUser.data != null)
-        {
-            APIRequest.instance.profileUser.data.levelInfos.TryGetValue(idLevel.ToString(), out server);
-        }
+        LevelInfo server = ServerLevelInfo();
         foreach (APIRequest.UnitItem unitItem in units)
         {
             GameObject unit = Instantiate(unitPrefab, contentUnit);
@@ -394,6 +390,17 @@ public class HomeManager : MonoBehaviour
         Instantiate(PanelAccountDetail.instance.KetQuaHocTapPrefab, PanelAccountDetail.instance.transform);
     }
 
+    /// <summary>The current level's progress in the server's profile, or null when it has none.</summary>
+    static LevelInfo ServerLevelInfo()
+    {
+        LevelInfo server = null;
+        if (APIRequest.instance.profileUser.data != null)
+        {
+            APIRequest.instance.profileUser.data.levelInfos.TryGetValue(idLevel.ToString(), out server);
+        }
+        return server;
+    }
+
     /// <summary>
     /// Totals of this level's lessons that have a score saved here. The results panel adds the
     /// lessons the server lists as finished, so those are not counted again; pointAvg sums every
@@ -401,11 +408,7 @@ public class HomeManager : MonoBehaviour
     /// </summary>
     void KeepLocalTotals()
     {
-        LevelInfo server = null;
-        if (APIRequest.instance.profileUser.data != null)
-        {
-            APIRequest.instance.profileUser.data.levelInfos.TryGetValue(idLevel.ToString(), out server);
-        }
+        LevelInfo server = ServerLevelInfo();
         lessonFinished = 0;
         pointAvg = 0;
         foreach (GameObject item in listLesson)
