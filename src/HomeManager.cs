@@ -37,9 +37,15 @@ public class HomeManager : MonoBehaviour
     public static string userId;
     public static string deviceId;
 
-    // Local scores as text, keyed by the ids joined with no separator.
+    // Local scores as text, keyed by Key of the lesson's or the part's ids.
     public Dictionary<string, string> dicTotalLesson = new Dictionary<string, string>();
     public Dictionary<string, string> dicTotalPart = new Dictionary<string, string>();
+
+    /// <summary>The ids joined with a separator, so level 1 unit 12 and level 11 unit 2 keep apart.</summary>
+    public static string Key(params int[] ids)
+    {
+        return string.Join("_", ids);
+    }
     // Downloaded files by cache name; true means the file is on disk.
     public Dictionary<string, bool> keyLoadVideo = new Dictionary<string, bool>();
 
@@ -156,7 +162,7 @@ public class HomeManager : MonoBehaviour
                 // The first lesson and any after a scored one (saved here or finished on the server)
                 // are open; the rest keep their lock.
                 Home_Lesson before = listLesson.Count > 0 ? listLesson[listLesson.Count - 1].GetComponent<Home_Lesson>() : null;
-                lesson.LockAndStar.SetActive(before != null && !dicTotalLesson.ContainsKey(before.idLevel.ToString() + before.idUnit + before.idLesson)
+                lesson.LockAndStar.SetActive(before != null && !dicTotalLesson.ContainsKey(Key(before.idLevel, before.idUnit, before.idLesson))
                     && (server == null || !server.lessonFinished.Contains(before.idLesson)));
                 lesson.FillStar();
                 listLesson.Add(lesson.gameObject);
@@ -238,7 +244,7 @@ public class HomeManager : MonoBehaviour
             part.PartVisible.SetActive(!open);
             part.btnPart.interactable = open;
             open = (profile != null && profile.levelInfos.ContainsKey(levelKey) && profile.levelInfos[levelKey].partPoints.ContainsKey(part.idPart.ToString()))
-                || dicTotalPart.ContainsKey(levelKey + idUnit + idLesson + part.idPart);
+                || dicTotalPart.ContainsKey(Key(idLevel, idUnit, idLesson, part.idPart));
         }
         PanelPart.SetActive(true);
     }
@@ -320,16 +326,16 @@ public class HomeManager : MonoBehaviour
         }
         yield return APIRequest.instance.ApiUpPoint(PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID, -1), PlayerPrefs.GetString(DataInfo.KEY_TOKEN, ""),
             idLevel, idUnit, idLesson, idPart, point, (ok, message) => Debug.Log("UpPoint " + ok + ": " + message));
-        dicTotalPart[idLevel.ToString() + idUnit + idLesson + idPart] = point.ToString();
+        dicTotalPart[Key(idLevel, idUnit, idLesson, idPart)] = point.ToString();
         PlayerPrefs.SetString("dicTotalPart", JsonConvert.SerializeObject(dicTotalPart));
         // The lesson's score, read by Home_Lesson, is its parts' average once every part has one;
         // the first time it has one, the reward opens.
-        string lessonKey = idLevel.ToString() + idUnit + idLesson;
+        string lessonKey = Key(idLevel, idUnit, idLesson);
         float total = 0;
         int scored = 0;
         foreach (Transform node in contentPart)
         {
-            if (dicTotalPart.TryGetValue(lessonKey + node.GetComponent<Home_Part>().idPart, out string score))
+            if (dicTotalPart.TryGetValue(Key(idLevel, idUnit, idLesson, node.GetComponent<Home_Part>().idPart), out string score))
             {
                 total += float.Parse(score);
                 scored++;
@@ -414,7 +420,7 @@ public class HomeManager : MonoBehaviour
         foreach (GameObject item in listLesson)
         {
             Home_Lesson lesson = item.GetComponent<Home_Lesson>();
-            if (dicTotalLesson.TryGetValue(lesson.idLevel.ToString() + lesson.idUnit + lesson.idLesson, out string score))
+            if (dicTotalLesson.TryGetValue(Key(lesson.idLevel, lesson.idUnit, lesson.idLesson), out string score))
             {
                 pointAvg += float.Parse(score);
                 if (server == null || !server.lessonFinished.Contains(lesson.idLesson))

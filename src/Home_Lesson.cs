@@ -41,9 +41,7 @@ public class Home_Lesson : MonoBehaviour
     }
     public void FillStar()
     {
-        // The key joins the ids with no separator, so different id sets can give the same key:
-        // level 1, unit 12 and level 11, unit 2 both give "112" for lesson id 3.
-        keyLesson = idLevel.ToString() + idUnit.ToString() + idLesson.ToString();
+        keyLesson = HomeManager.Key(idLevel, idUnit, idLesson);
         // With no saved score for this key, nothing changes and scoreLesson keeps its previous
         // value, which is 0 unless set elsewhere.
         if (HomeManager.instance.dicTotalLesson.ContainsKey(keyLesson))

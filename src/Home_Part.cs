@@ -70,9 +70,7 @@ public class Home_Part : MonoBehaviour
         }
 
 
-        // The key is the level, unit, lesson and part ids joined with no separator, so level 1
-        // unit 12 and level 11 unit 2 both begin "112".
-        keyPart = HomeManager.idLevel.ToString() + HomeManager.idUnit.ToString() + HomeManager.idLesson.ToString() + idPart.ToString();
+        keyPart = HomeManager.Key(HomeManager.idLevel, HomeManager.idUnit, HomeManager.idLesson, idPart);
         if (HomeManager.instance.dicTotalPart.ContainsKey(keyPart))
         {
 
@@ -113,7 +111,7 @@ public class Home_Part : MonoBehaviour
     /// </summary>
     void OnEnable()
     {
-        keyPart = HomeManager.idLevel.ToString() + HomeManager.idUnit.ToString() + HomeManager.idLesson.ToString() + idPart.ToString();
+        keyPart = HomeManager.Key(HomeManager.idLevel, HomeManager.idUnit, HomeManager.idLesson, idPart);
         if (HomeManager.instance.dicTotalPart.ContainsKey(keyPart))
         {
             ImgComplete.SetActive(true);
@@ -281,9 +279,9 @@ public class Home_Part : MonoBehaviour
                     Debug.Log("Vao TIMEUNLOCK PART");
                     DateTime nam = Convert.ToDateTime(PlayerPrefs.GetString("TimeUnlockPart", ""));
 
-                    // Day difference is measured from today's midnight, so any stored time earlier
-                    // today gives 0 and still counts as today.
-                    TimeSpan _time = DateTime.Now.Date - nam;
+                    // Days are counted between the two dates, so any stored time earlier today gives 0
+                    // and still counts as today, and one from yesterday gives 1.
+                    TimeSpan _time = DateTime.Now.Date - nam.Date;
                     int day = _time.Days;
                     Debug.Log(day);
                     if (day < 1)
@@ -330,7 +328,7 @@ public class Home_Part : MonoBehaviour
 
                 DateTime nam = Convert.ToDateTime(PlayerPrefs.GetString("TimeUnlockPart", ""));
 
-                TimeSpan _time = DateTime.Now.Date - nam;
+                TimeSpan _time = DateTime.Now.Date - nam.Date;
                 int day = _time.Days;
                 Debug.Log(day);
 
@@ -429,8 +427,6 @@ public class Home_Part : MonoBehaviour
                     _popup.transform.GetChild(0).GetChild(2).GetComponent<Button>().onClick.AddListener(() =>
                     {
 
-                        // The popup is destroyed only when the part changes; on a replay of the
-                        // same part it stays open while loading starts.
                         if (partCode != HomeManager.instance.part_Code)
                         {
                             DirectoryInfo dirDesign = new DirectoryInfo(Application.persistentDataPath + "/" + "VideoGame");
@@ -439,13 +435,12 @@ public class Home_Part : MonoBehaviour
                                 dirDesign.Delete(true);
                             }
                             HomeManager.instance.keyLoadVideo.Clear();
-
-                            Destroy(_popup);
                         }
                         else
                         {
                             AuditLoadGamePart.reloadOrLearnAgain = true;
                         }
+                        Destroy(_popup);
 
                         SoundManager.instance.PlayFxSound("roadmap_onclick");
                         HomeManager.idPart = idPart;

@@ -53,5 +53,6 @@ public class NotifyCardController : MonoBehaviour
             Sprite tempSprite = Sprite.Create(tex, new Rect(0.0f, 0.0f, tex.width, tex.height), Vector2.one / 2);
             sprite?.Invoke(tempSprite);
         }
+        uwr.Dispose();
     }
 }

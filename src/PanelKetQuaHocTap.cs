@@ -221,6 +221,10 @@ public class PanelKetQuaHocTap : MonoBehaviour
         using (WWW www = new WWW(urlImg))
         {
             yield return www;
+            if (!string.IsNullOrEmpty(www.error))
+            {
+                yield break;
+            }
             // The 1x1 texture is resized by LoadImageIntoTexture to match the downloaded image,
             // and the sprite is built with a centred pivot.
             Texture2D texture = new Texture2D(1, 1);

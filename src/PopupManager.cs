@@ -133,6 +133,7 @@ public class PopupManager : MonoBehaviour
 
     public void DismissDialog(bool _answer)
     {
+        HideAll();
         if (_answer)
         {
             if (okAnswer != null)
@@ -153,13 +154,6 @@ public class PopupManager : MonoBehaviour
                 noAnswer();
             }
         }
-        // Panels close after the callback runs, so a dialog opened from inside the callback is
-        // closed here too.
-        okDialogObject.SetActive(false);
-        yesNoDialogObject.SetActive(false);
-        background.SetActive(false);
-        background.transform.SetParent(transform);
-        showingDialog = false;
     }
 
     public void HideAll()

@@ -59,5 +59,6 @@ public class ProfileCardController : MonoBehaviour
                 Vector2.one / 2);
             sprite?.Invoke(mySprite);
         }
+        uwr.Dispose();
     }
 }

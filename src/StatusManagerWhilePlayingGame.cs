@@ -189,14 +189,14 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
             }
             else
             {
-                listGame[i].SetActive(false);
+                listGame.ForEach(game => game.SetActive(false));
                 HomeManager.instance._StartUpPoint = true;
 
                 return;
             }
         }
 
-        HomeManager.idStep = idGame;
+        HomeManager.idStep = APIRequest.instance.dataListGame.games[serialStep].id;
         HomeManager.instance.timeStartStep = DateTime.Now;
     }
 

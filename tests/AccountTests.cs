@@ -299,7 +299,7 @@ namespace Tests
             api.StartCoroutine(api.ApiGetProfileUser(PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID), PlayerPrefs.GetString(DataInfo.KEY_TOKEN), ok => fetched = ok));
             Until(() => fetched);
             // Lessons 2 and 3 have scores saved here; the server knows lesson 2 only.
-            home.dicTotalLesson = new Dictionary<string, string> { ["112"] = "90", ["113"] = "60" };
+            home.dicTotalLesson = new Dictionary<string, string> { ["1_1_2"] = "90", ["1_1_3"] = "60" };
             PlayerLoop.Build(() => home.listLesson = new[] { 2, 3 }.Select(id =>
             {
                 var lesson = Make<Home_Lesson>("Lesson" + id);

@@ -50,6 +50,11 @@ namespace Tests
             Assert.True(answered);
             Assert.False(popup.okDialogObject.activeSelf);
             Assert.False(popup.background.activeSelf);
+
+            // An answer that opens the next dialog leaves that one showing.
+            PopupManager.PopUpDialog("T", "Sure?", _desiredDialog: PopupManager.DialogType.YesNoDialog, _dialogAnswer: () => PopupManager.PopUpDialog("Done", "Saved"));
+            popup.DismissDialog(true);
+            Assert.True(popup.okDialogObject.activeSelf && popup.background.activeSelf && PopupManager.showingDialog);
         }
 
         [Fact]

@@ -171,14 +171,15 @@ namespace Tests
                 if (i < 2) APIRequest.instance.upPoint.steps[ids[i].ToString()].point = points[i]; // the activity scores itself; video starts at 100
                 play.NextStep(ids[i]);
             }
+            Assert.False(root.GetChild(2).gameObject.activeSelf); // the finished last activity is off too
             Assert.True(PlayerLoop.RunUntil(() => !Loaded("Game") && home.PanelHome.activeSelf, 30));
             PointRecord record = GameServerHost.Store.Points.Single();
             Assert.Equal((1, 1, 3, 6, 90f), (record.levelId, record.unitId, record.lessonId, record.partId, record.point));
             Assert.Equal(new[] { 90f, 80f, 100f }, ids.Select(id => record.steps[id.ToString()]));
             Assert.Equal(90f, APIRequest.instance.profileUser.data.levelInfos["1"].partPoints["6"]);
-            Assert.Equal("90", home.dicTotalPart["1136"]);
-            Assert.Contains("\"1136\":\"90\"", PlayerPrefs.GetString("dicTotalPart"));
-            Assert.Equal("90", home.dicTotalLesson["113"]); // its only part listed is scored
+            Assert.Equal("90", home.dicTotalPart["1_1_3_6"]);
+            Assert.Contains("\"1_1_3_6\":\"90\"", PlayerPrefs.GetString("dicTotalPart"));
+            Assert.Equal("90", home.dicTotalLesson["1_1_3"]); // its only part listed is scored
             Assert.True(part.ImgComplete.activeSelf && part.Star.transform.GetChild(1).GetChild(2).gameObject.activeSelf);
             Assert.Empty(PlayerLoop.exceptions);
         }

@@ -208,7 +208,7 @@ namespace Tests
         {
             Directory.CreateDirectory(dataPath + "/themes/default");
             File.WriteAllBytes(dataPath + "/themes/default/car_1.png", new Texture2D(6, 4).EncodeToPNG());
-            OpenHome(lessons: new Dictionary<string, string> { ["111"] = "85", ["112"] = "50" });
+            OpenHome(lessons: new Dictionary<string, string> { ["1_1_1"] = "85", ["1_1_2"] = "50" });
 
             Assert.Equal((1, 1, 0), (HomeManager.idLevel, HomeManager.level, HomeManager.vipDay));
             Assert.Equal(new[] { "Level 1", "Level 2" }, home.contentLevel.Cast<Transform>().Select(t => t.GetComponent<Home_Level>().txtNameLevel.text));
@@ -240,7 +240,7 @@ namespace Tests
         public void PartsShowCompletionAndStarsAndATapRequestsTheirGames()
         {
             lock (GameServerHost.Store) GameServerHost.Store.Points.Add(new PointRecord { profileId = GameServerHost.Store.ByName("kid01").profile.id, levelId = 1, unitId = 1, lessonId = 1, partId = 1, point = 90, time = DateTime.UtcNow });
-            OpenHome(parts: new Dictionary<string, string> { ["1112"] = "25" });
+            OpenHome(parts: new Dictionary<string, string> { ["1_1_1_2"] = "25" });
             // The intro's second step opens the first lesson.
             PanelIntro intro = Make<PanelIntro>("Intro", home.canvas2.transform);
             List<Home_Part> parts = ShowParts(intro.OnClickStep2);
@@ -254,6 +254,16 @@ namespace Tests
             Assert.True(Tap(parts[1]));
             Assert.Equal((1, false), (home.indexPart, home.isStartPartNew));
             Assert.Contains("FirebaseAnalytics.LogEvent: part_start part_code=L1U01B01P02", Debug.lines);
+
+            // A score kept for level 11 unit 2 is not shown for the same lesson and part of level 1 unit 12.
+            (HomeManager.idLevel, HomeManager.idUnit, HomeManager.idPart) = (11, 2, 2);
+            home.StartCoroutine(home.UpPointToServer());
+            Assert.True(PlayerLoop.RunUntil(() => home.dicTotalPart.Count == 2, 30));
+            (HomeManager.idLevel, HomeManager.idUnit) = (1, 12);
+            home.CallbackListPart(true);
+            PlayerLoop.Frame();
+            parts = home.contentPart.Cast<Transform>().Select(t => t.GetComponent<Home_Part>()).ToList();
+            Assert.Equal((2, false), (parts[1].idPart, parts[1].ImgComplete.activeSelf));
         }
 
         [Fact]
@@ -332,7 +342,7 @@ namespace Tests
             Assert.Equal("UserFree(Clone)", home.canvas2.transform.GetChild(0).name);
             PlayerPrefs.SetInt("IndexPartMax", 1);
             Assert.True(Tap(parts[0]));
-            PlayerPrefs.SetString("TimeUnlockPart", DateTime.Now.AddDays(-2).ToString());
+            PlayerPrefs.SetString("TimeUnlockPart", DateTime.Now.AddDays(-1).ToString());
             PlayerPrefs.SetInt("IndexPartMax", 2);
             Assert.True(Tap(parts[0]));
             Assert.Equal(("", 0), (PlayerPrefs.GetString("TimeUnlockPart"), PlayerPrefs.GetInt("IndexPartMax")));
@@ -348,6 +358,12 @@ namespace Tests
             Assert.False(Tap(parts[1]));
             home.PanelPart.transform.GetChild(1).GetChild(0).GetChild(2).GetComponent<Button>().onClick.Invoke();
             Assert.Equal((true, 2, "L1U01B01P02"), (home.isClickPart, HomeManager.idPart, home.part_Code));
+            // Confirming for the same part again, a replay, closes the popup too.
+            PlayerLoop.Frame();
+            Assert.False(Tap(parts[1]));
+            home.PanelPart.transform.GetChild(1).GetChild(0).GetChild(2).GetComponent<Button>().onClick.Invoke();
+            PlayerLoop.Frame();
+            Assert.Equal((true, 1), (home.isClickPart, home.PanelPart.transform.childCount));
         }
 
         [Fact]

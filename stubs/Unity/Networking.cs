@@ -310,6 +310,8 @@ namespace UnityEngine
 
         public byte[] bytes => request.downloadHandler.bytes ?? new byte[0];
 
+        public string error => request.error;
+
         public override bool keepWaiting => !request.isDone;
 
         public void LoadImageIntoTexture(Texture2D texture)
