@@ -219,10 +219,16 @@ public class SplashController : MonoBehaviour
 
     void IsRecognizerAvailable()
     {
-        // Uses an Android-only Java class, so this runs correctly only on Android builds.
-        AndroidJavaObject activity = new AndroidJavaObject("com.sollabex.toastplugin.UnityToast");
-        bool newToastMessage = activity.Call<bool>("checkRecognizerAvailable");
-        Debug.Log("Available value is: " + newToastMessage);
+        // Uses an Android-only Java class, so the Java bridge is reached only on Android.
+        if (Application.platform != RuntimePlatform.Android)
+        {
+            return;
+        }
+        using (AndroidJavaObject activity = new AndroidJavaObject("com.sollabex.toastplugin.UnityToast"))
+        {
+            bool newToastMessage = activity.Call<bool>("checkRecognizerAvailable");
+            Debug.Log("Available value is: " + newToastMessage);
+        }
     }
 
     /// <summary>
@@ -270,7 +276,7 @@ public class SplashController : MonoBehaviour
     {
         string deviceModel = "";
 
-        if ("n/a" != SystemInfo.deviceUniqueIdentifier)
+        if ("n/a" != SystemInfo.deviceModel)
         {
             deviceModel = SystemInfo.deviceModel;
 

@@ -98,6 +98,8 @@ namespace Tests
             Assert.Contains(APIRequest.instance.dataConfig.data.configs, c => c.key == "API_LESSON_LIMIT_NEW" && c.value == "2");
             Assert.Equal("Vietnamese", LeanLocalization.CurrentLanguage);
             Assert.False(Loaded("Home"));
+            // Off Android the Java bridge, which throws there, is not reached.
+            Assert.DoesNotContain(Debug.lines, l => l.StartsWith("new AndroidJavaObject"));
         }
 
         [Fact]
