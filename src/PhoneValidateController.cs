@@ -101,6 +101,10 @@ public class PhoneValidateController : MonoBehaviour
                 updatePhone.errorOTP.text = res2;
                 updatePhone.errorOTP.gameObject.SetActive(true);
             }
+            else
+            {
+                updatePhone.errorOTP.gameObject.SetActive(false);
+            }
             WaitingCycle.HideCycle();
         }));
     }

@@ -397,6 +397,7 @@ public class UserConfigForm : MonoBehaviour
         else
         {
             UnityEngine.Debug.Log("UPDATE KHONG THANH CONG GENDER");
+            GioiTinh.transform.GetChild(0).gameObject.SetActive(APIRequest.instance.userInfo.users[0].gender != 0);
 
         }
     }
@@ -451,14 +452,14 @@ public class UserConfigForm : MonoBehaviour
     private bool CheckValidInputUsername(string textInput)
     {
         if (string.IsNullOrEmpty(textInput)) return false;
-        string pattern = @"[a-zA-Z0-9_]";
+        string pattern = @"^[a-zA-Z0-9_]+$";
 
         return Regex.IsMatch(textInput, pattern);
     }
 
     private bool CheckValidInputEmail(string textInput)
     {
-        string emailPattern = @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$";
+        string emailPattern = @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,})+)$";
 
         return Regex.IsMatch(textInput, emailPattern);
     }
@@ -558,6 +559,10 @@ public class UserConfigForm : MonoBehaviour
             {
                 updatePhone.errorOTP.text = res2;
                 updatePhone.errorOTP.gameObject.SetActive(true);
+            }
+            else
+            {
+                updatePhone.errorOTP.gameObject.SetActive(false);
             }
             WaitingCycle.HideCycle();
         }));

@@ -420,11 +420,12 @@ namespace Tests
             foreach ((int field, string value, string error) in new[]
             {
                 (2, "", Phrase("editUser/invalidUsername")),
-                // The form lets these through; the server refuses them.
-                (2, "kid 01!", "Invalid username"),
+                (2, "kid 01!", Phrase("editUser/invalidUsername")),
+                // The form lets this through; the server refuses it.
                 (2, "partner01", "This username is taken"),
                 (3, "an@example", Phrase("editUser/invalidEmail")),
                 (5, "abc", Phrase("editUser/invalidPassword")),
+                (5, "abc def!", Phrase("editUser/invalidPassword")),
             })
             {
                 Type(s, field, value);
