@@ -18,7 +18,7 @@ public class PanelUsedCode_GetOTP : MonoBehaviour
     public void SetTime(float _time)
     {
         // Shows the remaining seconds, so 59 becomes "00:59s".
-        string timerStr = "00:" + _time % 60 + "s";
+        string timerStr = "00:" + (_time % 60f).ToString("00") + "s";
         timer.text = timerStr;
     }
     /// <summary>

@@ -69,9 +69,8 @@ public class RegisterLoginController : MonoBehaviour
 	private string GetDeviceModel()
 	{
 		string deviceModel = "";
-		// The check uses deviceUniqueIdentifier, not deviceModel, so the model is returned only
-		// when the unique identifier is supported; otherwise the result is an empty string.
-		if (SystemInfo.deviceUniqueIdentifier != SystemInfo.unsupportedIdentifier)
+		// The model is returned when the platform supports it; otherwise the result is an empty string.
+		if (SystemInfo.deviceModel != SystemInfo.unsupportedIdentifier)
 		{
 			deviceModel = SystemInfo.deviceModel;
 			Debug.Log("deviceModel: " + deviceModel);
@@ -122,21 +121,16 @@ public class RegisterLoginController : MonoBehaviour
 	{
 		WaitingCycle.WaitingForResponse();
 
-		// The request is a coroutine, so it returns at its first yield and the spinner is hidden
-		// on the next line while the request is probably still running; StartConfirmPhone runs
-		// later with the result.
+		// The spinner stays up until StartConfirmPhone runs with the result.
 		StartCoroutine(APIRequest.instance.ApiCreateNewUser("2015-05-05", GetDeviceID(), 1, GetDeviceModel(),
 			GetOperatingSystem(), APIRequest.instance.deviceName, APIRequest.instance.deviceModel,
 			APIRequest.instance.ramdevice, APIRequest.instance.screenSize,
 			APIRequest.instance.openGL_ES_Versions, APIRequest.instance.osSystem, StartConfirmPhone));
-
-		// Nothing here waits for the response, so this hides the spinner that was shown two lines
-		// above.
-		WaitingCycle.HideCycle();
 	}
 
 	private void StartConfirmPhone(bool result)
 	{
+		WaitingCycle.HideCycle();
 		if (result)
 		{
 			SetUIUpdatePhoneForExistUser();
@@ -515,7 +509,7 @@ public class RegisterLoginController : MonoBehaviour
 			WaitingCycle.WaitingForResponse();
 			
 			StartCoroutine(APIRequest.instance.ApiLoginByUserNameAndPassword(user_name, password, GetDeviceID(),
-				APIRequest.instance.deviceName, APIRequest.instance.deviceModel, APIRequest.instance.ramdevice, APIRequest.instance.ramdevice,
+				APIRequest.instance.deviceName, APIRequest.instance.deviceModel, APIRequest.instance.ramdevice, APIRequest.instance.screenSize,
 				APIRequest.instance.openGL_ES_Versions, APIRequest.instance.osSystem, LoginType_1Success));
 		}
 		else
@@ -711,7 +705,9 @@ public class RegisterLoginController : MonoBehaviour
 				{
 					if (res)
 					{
+						// LoginType_2Success hides the spinner once the sign-in answers.
 						LoginByPhone();
+						return;
 					}
 					else
 					{
@@ -736,7 +732,7 @@ public class RegisterLoginController : MonoBehaviour
 	private void LoginByPhone()
 	{
 		StartCoroutine(APIRequest.instance.ApiLoginByPhoneNumbers(phoneNumbers, GetDeviceID(),
-				APIRequest.instance.deviceName, APIRequest.instance.deviceModel, APIRequest.instance.ramdevice, APIRequest.instance.ramdevice,
+				APIRequest.instance.deviceName, APIRequest.instance.deviceModel, APIRequest.instance.ramdevice, APIRequest.instance.screenSize,
 				APIRequest.instance.openGL_ES_Versions, APIRequest.instance.osSystem, LoginType_2Success));
 	}
 
@@ -1261,7 +1257,9 @@ public class RegisterLoginController : MonoBehaviour
 				{
 					if (res)
 					{
+						// PhoneLogin_UsedCode_Success hides the spinner once the sign-in answers.
 						LoginPhone_UsedActiveCode();
+						return;
 					}
 					else
 					{
@@ -1286,7 +1284,7 @@ public class RegisterLoginController : MonoBehaviour
 	private void LoginPhone_UsedActiveCode()
 	{
 		StartCoroutine(APIRequest.instance.ApiLoginByPhoneNumbers(phoneNumbers, GetDeviceID(),
-				APIRequest.instance.deviceName, APIRequest.instance.deviceModel, APIRequest.instance.ramdevice, APIRequest.instance.ramdevice,
+				APIRequest.instance.deviceName, APIRequest.instance.deviceModel, APIRequest.instance.ramdevice, APIRequest.instance.screenSize,
 				APIRequest.instance.openGL_ES_Versions, APIRequest.instance.osSystem, PhoneLogin_UsedCode_Success));
 	}
 
@@ -1408,6 +1406,6 @@ public class RegisterLoginController : MonoBehaviour
 
 	public void MakePhoneCall()
 	{
-		Application.OpenURL("tel: // +84000000000");
+		Application.OpenURL("tel:+84000000000");
 	}
 }

@@ -117,7 +117,7 @@ namespace Tests
             Assert.False(panel.resendOTP.gameObject.activeSelf);
             Assert.True(PlayerLoop.RunUntil(() => panel.resendOTP.gameObject.activeSelf, 5f));
             Assert.True(Time.time >= 60f);
-            Assert.Equal("00:0s", panel.timer.text);
+            Assert.Equal("00:00s", panel.timer.text);
             Assert.False(panel.timerPa.gameObject.activeSelf);
         }
 

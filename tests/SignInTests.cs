@@ -283,7 +283,7 @@ namespace Tests
             f.package.OnClickZalo();
             f.package.OnClickYoutube();
             rlc.MakePhoneCall();
-            Assert.Equal(new[] { "https://zalo.me/0000000000000000000", "https://www.youtube.com/watch?v=VIDEO_ID", "tel: // +84000000000" }, Application.openedURLs);
+            Assert.Equal(new[] { "https://zalo.me/0000000000000000000", "https://www.youtube.com/watch?v=VIDEO_ID", "tel:+84000000000" }, Application.openedURLs);
             rlc.BackFromPanelPackage();
             Assert.True(Shown(f.onBoarding) && !Shown(f.package));
             LeanLocalization.CurrentLanguage = "English";
