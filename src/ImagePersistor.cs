@@ -57,6 +57,7 @@ public class ImagePersistor
 			Sprite s = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), Vector2.one / 2);
 			sprite(s);
 		}
+		uwr.Dispose();
 	}
 
 	public static Texture2D DuplicateTexture(Texture2D tex)
@@ -84,7 +85,6 @@ public class ImagePersistor
 
 	public static void SaveTextureToFile(Texture2D tex2D, string path)
 	{
-		tex2D.SetPixel(196, 196, Color.cyan);
 		tex2D.Apply();
 
 		var bytes = tex2D.EncodeToPNG();

@@ -91,11 +91,11 @@ namespace Tests
             Sprite loaded = ImagePersistor.GetSpriteFromLocal(saved);
             Assert.Equal((300f, 200f), (loaded.rect.width, loaded.rect.height));
 
-            // The copy holds the saved bytes, the cyan mark included; so does the duplicate.
+            // The file holds the texture as it was, and the copy holds the file; so does the duplicate.
             string copy = LocalPathUtils.GetTempImagePathForProfile("33");
             Assert.True(ImagePersistor.CopyImage(saved, copy));
             Assert.Equal(File.ReadAllBytes(saved), File.ReadAllBytes(copy));
-            Assert.NotEqual(new Texture2D(300, 200).EncodeToPNG(), File.ReadAllBytes(copy));
+            Assert.Equal(new Texture2D(300, 200).EncodeToPNG(), File.ReadAllBytes(copy));
             Assert.Equal(File.ReadAllBytes(saved), ImagePersistor.DuplicateTexture(texture).EncodeToPNG());
 
             string missing = Path.Combine(dataPath, "none.png");

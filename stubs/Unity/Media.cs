@@ -51,18 +51,6 @@ namespace UnityEngine
         {
         }
 
-        /// <summary>Coordinates wrap, as with Unity's default repeat mode.</summary>
-        public void SetPixel(int x, int y, Color color)
-        {
-            Color32 c = color;
-            int i = (((y % height) + height) % height * width + ((x % width) + width) % width) * 4;
-            byte[] p = Pixels();
-            p[i] = c.r;
-            p[i + 1] = c.g;
-            p[i + 2] = c.b;
-            p[i + 3] = c.a;
-        }
-
         /// <summary>Copies a block of the active render texture; with none active (the screen) nothing is read.</summary>
         public void ReadPixels(Rect source, int destX, int destY)
         {
