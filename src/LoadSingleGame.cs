@@ -79,8 +79,10 @@ public class LoadSingleGame : MonoBehaviour
         {
             timer += Time.deltaTime;
             // After 30 seconds in total without a connection, loading is abandoned. The cached
-            // video folder is removed so a later attempt does not reuse partial files. Then the
-            // home panel and a localized popup are shown and the Game scene is unloaded.
+            // video folder and its keys are removed so a later attempt does not reuse partial
+            // files. The loading panel is hidden, so this runs once and LoadingPanelController's
+            // own 30 second limit does not repeat it. Then the home panel and a localized popup
+            // are shown and the Game scene is unloaded.
             if (timer >= 30)
             {
                 DirectoryInfo dir = new DirectoryInfo(Application.persistentDataPath + "/VideoGame");
@@ -91,6 +93,8 @@ public class LoadSingleGame : MonoBehaviour
                     // had finished.
                     dir.Delete(true);
                 }
+                HomeManager.instance.keyLoadVideo.Clear();
+                panelLoading.gameObject.SetActive(false);
 
                 HomeManager.instance.PanelHome.SetActive(true);
                 // The popup is parented under the object tagged "PopupRoot". If no object carries

@@ -64,7 +64,8 @@ public class LoadingPanelController : MonoBehaviour
     {
 
         // Offline time only counts while the loading panel is visible; the timer is never reset,
-        // so short drops add up toward the 30 second limit.
+        // so short drops add up toward the 30 second limit. The lost-connection message hides the
+        // panel, so it runs once, whether this timer or LoadSingleGame's reaches the limit first.
         if (!CheckInternetConnection.CheckConnectionNow())
         {
             if (panelLoading.gameObject.activeSelf)
@@ -317,8 +318,8 @@ private IEnumerator doneLoading()
 }
 
 /// <summary>
-/// Deletes cached video downloads so a later attempt starts fresh, brings back home, shows a
-/// localized disconnect popup, and unloads the game scene.
+/// Deletes cached video downloads and their keys so a later attempt starts fresh, hides the loading
+/// panel, brings back home, shows a localized disconnect popup, and unloads the game scene.
 /// </summary>
 public void ShowMessageLostInternetConnection()
 {
@@ -327,6 +328,8 @@ public void ShowMessageLostInternetConnection()
     {
         directoryInfo.Delete(true);
     }
+    HomeManager.instance.keyLoadVideo.Clear();
+    panelLoading.gameObject.SetActive(false);
 
     HomeManager.instance.PanelHome.SetActive(true);
 

@@ -126,9 +126,13 @@ namespace Tests
         }
 
         /// <summary>Opens Game on these exercises as CallbackListGame does, their data fetched first.</summary>
-        LoadSingleGame Open(bool online, params (int id, int platform)[] games)
+        LoadSingleGame Open(bool online, params (int id, int platform)[] games) => Open(online, null, games);
+
+        /// <summary>The same, with the fetched data changed by edit before the scene opens.</summary>
+        LoadSingleGame Open(bool online, Action edit, params (int id, int platform)[] games)
         {
             APIRequest api = APIRequest.instance;
+            api.dicData.Clear();
             api.dataListGame = new DataPartDetail();
             foreach (var g in games)
             {
@@ -136,6 +140,7 @@ namespace Tests
                 api.StartCoroutine(api.ApiGetGameInfo(g.id, (id, ok) => { }));
             }
             Assert.True(PlayerLoop.RunUntil(() => api.dicData.Count == games.Length, 30));
+            edit?.Invoke();
             Application.SetInternetReachability(online ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable);
             home.CallbackListGame(true);
             Assert.True(PlayerLoop.RunUntil(() => Loaded("Game"), 5));
@@ -244,6 +249,35 @@ namespace Tests
             var popup = popups.GetChild(1).GetComponent<PanelPopUpThongBaoUnLock>();
             Assert.Equal((true, "The network connection was lost. Please check it."), (popup.popUp1.activeSelf, popup.textPopUp1.text));
             Assert.False(Directory.Exists(Path.Combine(dataPath, "VideoGame")));
+        }
+
+        [Fact]
+        public void ThirtySecondsOfflineWhileLoadingEndLoadingOnce()
+        {
+            Transform popups = GameObject.FindGameObjectWithTag("PopupRoot").transform;
+            // Only a question voice to fetch: its failure counts no download error, so the offline limit ends loading.
+            Open(false, () =>
+            {
+                Data d = APIRequest.instance.dicData["107"];
+                (d.image, d.answers, d.selections) = ("", new List<Answer>(), new List<AdditionalItems>());
+            }, (107, 1));
+            Assert.True(PlayerLoop.RunUntil(() => !Loaded("Game"), 60));
+            Assert.Equal(1, popups.childCount);
+        }
+
+        [Fact]
+        public void AVideoDeletedOnALostConnectionIsFetchedAgainWhenThePartIsRetried()
+        {
+            Open(true, (109, 7));
+            Assert.True(Playing(1));
+            play.OnClickQuitGame();
+            Assert.True(PlayerLoop.RunUntil(() => !Loaded("Game"), 5));
+            Open(false, (109, 7), (107, 1)); // the video is on disk; the pictures fail until the lost-connection notice
+            Assert.True(PlayerLoop.RunUntil(() => !Loaded("Game"), 60));
+            Application.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
+            Open(true, (109, 7));
+            Assert.True(Playing(1));
+            Assert.True(File.Exists(LocalPathUtils.GetVideoInGame("109")));
         }
 
         [Fact]
