@@ -444,8 +444,8 @@ public class LoadSingleGame : MonoBehaviour
             if (!string.IsNullOrEmpty(listQuestionGame[i].voice))
             {
                 int temp = i;
-                // Audio goes through the WWW-based loader. It has no error branch, so its callback
-                // reports success for any finished request.
+                // Audio goes through the WWW-based loader. A failed request reaches this callback
+                // with false and is not counted.
                 StartCoroutine(DownloadAudioClipFromURL(LocalPathUtils.GetURLString(listQuestionGame[temp].voice), listQuestionGame[temp].id.ToString(), (res, res_2) =>
                 {
                     if (res_2)
@@ -1811,10 +1811,16 @@ public class LoadSingleGame : MonoBehaviour
         for (int i = 0; i < dataGame.questions.Count; i++)
         {
             // This loader builds URLs with LocalPathUtils.domain plus the raw path, not
-            // GetURLString. It also has no empty-string check, so a question without voice or
-            // image still starts a request.
-            StartCoroutine(LoadAudioClip(gameSpeechLoai2.audioQuesGameSpeech, LocalPathUtils.domain + dataGame.questions[i].voice, i));
-            StartCoroutine(LoadImage(gameSpeechLoai2.itemGameSpeech, LocalPathUtils.domain + dataGame.questions[i].image, i));
+            // GetURLString. As Cal_TotalFilesPlatform_11 counts, a question without voice or
+            // image starts no request for it, and its slot stays null.
+            if (!string.IsNullOrEmpty(dataGame.questions[i].voice))
+            {
+                StartCoroutine(LoadAudioClip(gameSpeechLoai2.audioQuesGameSpeech, LocalPathUtils.domain + dataGame.questions[i].voice, i));
+            }
+            if (!string.IsNullOrEmpty(dataGame.questions[i].image))
+            {
+                StartCoroutine(LoadImage(gameSpeechLoai2.itemGameSpeech, LocalPathUtils.domain + dataGame.questions[i].image, i));
+            }
         }
 
         for (int i = 0; i < dataGame.answers.Count; i++)
@@ -2612,8 +2618,8 @@ public class LoadSingleGame : MonoBehaviour
 
     /// <summary>
     /// The WWW request is polled once per frame until it finishes. The bytes are then decoded as
-    /// MP3 through NAudio. The callback always receives true, so a failed or non-MP3 response
-    /// reaches the decoder and is not retried.
+    /// MP3 through NAudio and the callback receives true. A failed request is not decoded: the
+    /// callback receives false. Neither is retried.
     /// </summary>
     IEnumerator DownloadAudioClipFromURL(string url, string id, Action<AudioClip, bool> audio)
     {
@@ -2624,6 +2630,12 @@ public class LoadSingleGame : MonoBehaviour
         while (!www.isDone)
             yield return 0;
 
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            www.Dispose();
+            audio(null, false);
+            yield break;
+        }
         AudioClip a = NAudioPlayer.FromMp3Data(www.bytes);
         // The clip is named after the caller's id so it can be found by name as well as by
         // resourceName.
@@ -2733,6 +2745,7 @@ public class LoadSingleGame : MonoBehaviour
                 Debug.Log(www.error);
                 www.Dispose();
 
+                yield return new WaitForSeconds(5);
                 StartCoroutine(DownloadBgTexture(url, action));
                 
             }
@@ -2762,8 +2775,8 @@ public class LoadSingleGame : MonoBehaviour
             // wait for the stream start coming in
             yield return www.SendWebRequest();
 
-            // Failures restart this coroutine at once with the same array slot. Only success fills
-            // the slot and raises fileLoaded.
+            // Failures restart this coroutine after 5 seconds with the same array slot. Only
+            // success fills the slot and raises fileLoaded.
             if (!www.isNetworkError && !www.isHttpError)
             {
                 Texture2D tex = texD.texture;
@@ -2778,6 +2791,7 @@ public class LoadSingleGame : MonoBehaviour
             }
             else
             {
+                yield return new WaitForSeconds(5);
                 StartCoroutine(LoadImage(listSpr, urlImg, index));
             }
         }
@@ -2809,9 +2823,9 @@ public class LoadSingleGame : MonoBehaviour
             {
                 Debug.Log(www.error);
                 errorTimesDownload += 1;
-                // A failed file download waits 5 seconds before it tries again. Texture downloads
-                // retry on the next frame with no pause. Both keep retrying with no upper limit;
-                // errorTimesDownload only counts the failures.
+                // A failed file download waits 5 seconds before it tries again. Images from
+                // DownloadAssetsFromURL retry on the next frame with no pause. Both keep retrying
+                // with no upper limit; errorTimesDownload only counts the failures.
                 yield return new WaitForSeconds(5);
                 // The handler and the request are released before the retry coroutine starts. Each
                 // retry opens a fresh handler on the same file path.
@@ -2842,8 +2856,8 @@ public class LoadSingleGame : MonoBehaviour
     }
 
     /// <summary>
-    /// The clip is stored at its question index. As in DownloadAudioClipFromURL, there is no error
-    /// check: any finished request is decoded and counted.
+    /// The clip is stored at its question index. As in DownloadAudioClipFromURL, a failed request
+    /// is neither decoded nor counted, and its slot stays null.
     /// </summary>
     IEnumerator LoadAudioClip(AudioClip[] listClip, string urlClip, int index)
     {
@@ -2853,6 +2867,11 @@ public class LoadSingleGame : MonoBehaviour
         while (!www.isDone)
             yield return 0;
 
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            www.Dispose();
+            yield break;
+        }
         AudioClip a = NAudioPlayer.FromMp3Data(www.bytes);
         listClip[index] = a;
         www.Dispose();

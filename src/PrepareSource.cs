@@ -349,19 +349,21 @@ public class PrepareSource : MonoBehaviour
    var timeStart = Utils.instance.UnixTimeNow();
    using (UnityWebRequest www = UnityWebRequestTexture.GetTexture(LocalPathUtils.domain + answerGetGame.image))
    {
-    // There is no error check on this request, unlike the other loaders. fileLoaded is incremented
-    // whatever the result.
     yield return www.SendWebRequest();
 
-    Texture2D tempTex = new Texture2D(1, 1);
-    tempTex = DownloadHandlerTexture.GetContent(www);
+    // As in the other loaders, a failed background request leaves BG null and is not counted.
+    if (!www.isNetworkError && !www.isHttpError)
+    {
+     Texture2D tempTex = new Texture2D(1, 1);
+     tempTex = DownloadHandlerTexture.GetContent(www);
 
-    game2New.BG = tempTex;
-    var deltaTimeLoad = Utils.instance.UnixTimeNow() - timeStart;
-    Debug.Log("Loaddone Image: " + LocalPathUtils.domain + answerGetGame.image + "Time: " + deltaTimeLoad);
-    ///////////////
-    tempTex = null;
-    fileLoaded += 1;
+     game2New.BG = tempTex;
+     var deltaTimeLoad = Utils.instance.UnixTimeNow() - timeStart;
+     Debug.Log("Loaddone Image: " + LocalPathUtils.domain + answerGetGame.image + "Time: " + deltaTimeLoad);
+     ///////////////
+     tempTex = null;
+     fileLoaded += 1;
+    }
    }
   }
 
@@ -749,13 +751,17 @@ public class PrepareSource : MonoBehaviour
     "mp4");
    WWW www = new WWW(LocalPathUtils.domain + answerGetGame.video);
    yield return www;
-   // CreateDirectory does nothing if the folder exists, and makes sure WriteAllBytes has a folder
-   // to write into.
-   System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(gameKeoThaNew.pathVideo));
-   // The whole file is held in memory and then written in one go. The result is not checked, and
-   // the file is counted after writing.
-   System.IO.File.WriteAllBytes(gameKeoThaNew.pathVideo, www.bytes);
-   fileLoaded += 1;
+   // A failed download is neither written nor counted.
+   if (string.IsNullOrEmpty(www.error))
+   {
+    // CreateDirectory does nothing if the folder exists, and makes sure WriteAllBytes has a folder
+    // to write into.
+    System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(gameKeoThaNew.pathVideo));
+    // The whole file is held in memory and then written in one go, and the file is counted after
+    // writing.
+    System.IO.File.WriteAllBytes(gameKeoThaNew.pathVideo, www.bytes);
+    fileLoaded += 1;
+   }
    Debug.Log("PATH VIDEO GAME NEN GAME KEO THA: " + gameKeoThaNew.pathVideo);
 
   }
@@ -1142,8 +1148,7 @@ public class PrepareSource : MonoBehaviour
   {
    if (!string.IsNullOrEmpty(questions[i].voice))
    {
-    // The failure flag is never false from DownloadAudioClipFromURL, so this callback always
-    // counts the clip.
+    // The flag is false when the download failed, and the clip is then not counted.
     StartCoroutine(DownloadAudioClipFromURL(LocalPathUtils.GetURLString(questions[i].voice), questions[i].id.ToString(), (res, res_2) =>
     {
      if (res_2)
@@ -1723,8 +1728,9 @@ public class PrepareSource : MonoBehaviour
    else
    {
     Debug.Log("Download fail image...");
-    // On failure it starts a fresh attempt at once, with no delay or limit. While the server
-    // fails, it keeps retrying and never counts.
+    // On failure it starts a fresh attempt after 5 seconds, as LoadVideoPlayer does, with no
+    // limit. While the server fails, it keeps retrying and never counts.
+    yield return new WaitForSeconds(5);
     StartCoroutine(LoadImage(listSpr, urlImg, index));
    }
   }
@@ -1746,8 +1752,8 @@ public class PrepareSource : MonoBehaviour
  }
 
  /// <summary>
- /// Waits for the clip, decodes it as MP3 with NAudioPlayer and stores it at its index. fileLoaded
- /// is incremented whether or not the download worked.
+ /// Waits for the clip, decodes it as MP3 with NAudioPlayer and stores it at its index, and counts
+ /// it. A failed download is neither decoded nor counted, and its slot stays null.
  /// </summary>
  private IEnumerator LoadAudioClip(AudioClip[] listClip, string urlClip, int index)
  {
@@ -1759,6 +1765,10 @@ public class PrepareSource : MonoBehaviour
   {
    yield return 0;
   }
+  if (!string.IsNullOrEmpty(www.error))
+  {
+   yield break;
+  }
   AudioClip audioClip = NAudioPlayer.FromMp3Data(www.bytes);
 
   listClip[index] = audioClip;
@@ -1767,7 +1777,7 @@ public class PrepareSource : MonoBehaviour
 
  /// <summary>
  /// Downloads an image and hands the sprite to the callback with true. On failure it retries
- /// forever without a delay, so the callback never sees false.
+ /// forever, 5 seconds apart as LoadImage does, so the callback never sees false.
  /// </summary>
  IEnumerator DownloadAssetsFromURL(string url, System.Action<Sprite, bool> sprite)
  {
@@ -1789,8 +1799,10 @@ public class PrepareSource : MonoBehaviour
   else
   {
    Debug.Log(uwr.error);
+   yield return new WaitForSeconds(5);
    StartCoroutine(DownloadAssetsFromURL(url, sprite));
   }
+  uwr.Dispose();
  }
 
  /// <summary>
@@ -1817,13 +1829,15 @@ public class PrepareSource : MonoBehaviour
   else
   {
    Debug.Log(uwr.error);
+   yield return new WaitForSeconds(5);
    StartCoroutine(DownloadAssetsFromURL(url,index, sprite));
   }
+  uwr.Dispose();
  }
 
  /// <summary>
- /// Decodes an MP3 and passes it to the callback with true, named by id. There is no error check,
- /// so a failed download goes straight to the decoder.
+ /// Decodes an MP3 and passes it to the callback with true, named by id. A failed download is not
+ /// decoded, and the callback gets false.
  /// </summary>
  IEnumerator DownloadAudioClipFromURL(string url, string id, System.Action<AudioClip, bool> audio)
  {
@@ -1832,6 +1846,11 @@ public class PrepareSource : MonoBehaviour
   while (!www.isDone)
   {
    yield return 0;
+  }
+  if (!string.IsNullOrEmpty(www.error))
+  {
+   audio(null, false);
+   yield break;
   }
   AudioClip audioClip = NAudioPlayer.FromMp3Data(www.bytes);
   audioClip.name = id;

@@ -188,22 +188,40 @@ namespace Tests
             Assert.Empty(PlayerLoop.exceptions);
         }
 
-        [Fact]
-        public void Job13_TheTestGameLoaderLoadsAndCountsEachPlatformGroupThenSendsTheScore()
+        /// <summary>The test-game scene: PrepareSource with two screens, the pause button and the characters.</summary>
+        static PrepareSource Source()
         {
             PrepareSource source = null;
-            GameObject first = null, second = null;
             PlayerLoop.Build(() =>
             {
                 source = Make<PrepareSource>("Prepare");
-                first = Child("Screen0", source.transform);
-                second = Child("Screen1", source.transform);
-                second.SetActive(false);
-                source.listGame = new List<GameObject> { first, second };
+                Child("Screen0", source.transform);
+                Child("Screen1", source.transform).SetActive(false);
+                source.listGame = new List<GameObject> { source.transform.GetChild(0).gameObject, source.transform.GetChild(1).gameObject };
                 source.buttonPause = Child("Pause", source.transform);
                 source.listCharacter = Enumerable.Range(0, 23).Select(i => Prefab("Character" + i)).ToList();
             });
             PlayerLoop.Frame();
+            return source;
+        }
+
+        /// <summary>PrepareSource loading one exercise, its fetched data changed by edit first.</summary>
+        static PrepareSource Load(int id, Action<Data> edit)
+        {
+            PrepareSource source = Source();
+            bool fetched = false;
+            APIRequest.instance.StartCoroutine(APIRequest.instance.ApiGetGameInfo(id, (i, ok) => fetched = ok));
+            Assert.True(PlayerLoop.RunUntil(() => fetched, 30));
+            edit(APIRequest.instance.dicData[id.ToString()]);
+            source.InstantGame(id);
+            return source;
+        }
+
+        [Fact]
+        public void Job13_TheTestGameLoaderLoadsAndCountsEachPlatformGroupThenSendsTheScore()
+        {
+            PrepareSource source = Source();
+            GameObject first = source.listGame[0], second = source.listGame[1];
             HomeManager.idPart = 6;
             // 1: the pool-style dictionaries; 3: a built object with a background video; 7: a video;
             // 8: speech, its question voice saved to disk.
@@ -249,6 +267,44 @@ namespace Tests
             var popup = popups.GetChild(1).GetComponent<PanelPopUpThongBaoUnLock>();
             Assert.Equal((true, "The network connection was lost. Please check it."), (popup.popUp1.activeSelf, popup.textPopUp1.text));
             Assert.False(Directory.Exists(Path.Combine(dataPath, "VideoGame")));
+        }
+
+        [Fact]
+        public void APlatform13BackgroundThatFailsIsNeitherReadNorCounted()
+        {
+            PrepareSource source = Load(108, d => (d.platform_code, d.image) = ("13", "/media/none.png"));
+            Assert.True(PlayerLoop.RunUntil(() => source.listGame2New.ContainsKey("108") && source.fileLoaded >= 5, 30)); // a question voice, 2 item pictures and voices
+            PlayerLoop.RunFrames(10);
+            Assert.Equal(5, source.fileLoaded);
+            Assert.Null(source.listGame2New["108"].BG);
+        }
+
+        [Fact]
+        public void ALoaderPictureThatKeepsFailingIsAskedForAgainAfterFiveSeconds()
+        {
+            Load(108, d => d.questions[0].image = "/media/none.png");
+            PlayerLoop.RunFrames(60);
+            Assert.Single(Debug.lines, l => l == "Download fail image...");
+        }
+
+        [Fact]
+        public void ALoaderVoiceThatFailsIsNeitherDecodedNorCounted()
+        {
+            PrepareSource source = Load(107, d => d.questions[0].voice = "/media/none.mp3");
+            Assert.True(PlayerLoop.RunUntil(() => source.fileLoaded >= 6, 30)); // 107's files but the voice
+            PlayerLoop.RunFrames(10);
+            Assert.Equal(6, source.fileLoaded);
+            Assert.Empty(source.allAudioClip["107audio"]);
+            Assert.Empty(PlayerLoop.exceptions);
+        }
+
+        [Fact]
+        public void AType4PartCountsOnlyTheVoicesItFetches()
+        {
+            // 107 as type 4: the voice of its false item is not fetched, so not counted.
+            LoadSingleGame game = Open(true, () => APIRequest.instance.dicData["107"].platform_code = "4", (107, 4));
+            Assert.True(PlayerLoop.RunUntil(() => game.percent == 1, 30));
+            Assert.Equal((7, 7), (game.fileLoaded, game.totalFileLoad));
         }
 
         [Fact]

@@ -308,6 +308,9 @@ namespace UnityEngine
 
         public bool isDone => request.isDone;
 
+        /// <summary>Null while the request runs or when it succeeded.</summary>
+        public string error => request.error;
+
         public byte[] bytes => request.downloadHandler.bytes ?? new byte[0];
 
         public override bool keepWaiting => !request.isDone;
