@@ -308,9 +308,10 @@ namespace UnityEngine
 
         public bool isDone => request.isDone;
 
-        public byte[] bytes => request.downloadHandler.bytes ?? new byte[0];
-
+        /// <summary>Null while the request runs or when it succeeded.</summary>
         public string error => request.error;
+
+        public byte[] bytes => request.downloadHandler.bytes ?? new byte[0];
 
         public override bool keepWaiting => !request.isDone;
 
