@@ -1757,14 +1757,13 @@ public class LoadSingleGame : MonoBehaviour
             if (!string.IsNullOrEmpty(listQuestionGame[i].voice))
             {
                 int temp = i;
-                // The cache name is the exercise id with the question index appended as text.
-                // Exercise "123" with question 0 gives "1230". Exercise "12" with question 30 also
-                // gives "1230", so the two share one file name.
-                StartCoroutine(LoadAudioSpeech(LocalPathUtils.GetURLString(listQuestionGame[temp].voice), (exerciseid).ToString() + i));
+                // The cache name is the exercise id and the question index with a separator between:
+                // exercise "123" with question 0 gives "123_0", apart from "12_30".
+                StartCoroutine(LoadAudioSpeech(LocalPathUtils.GetURLString(listQuestionGame[temp].voice), (exerciseid).ToString() + "_" + i));
                 // The audio entry is registered right away, with isDownloadDone true and only a
                 // file path. The clip itself is written to disk by LoadAudioSpeech later, so a
                 // reader of url_Audio must not assume the file is complete yet.
-                string pathVideo = LocalPathUtils.GetAudioGameSpeech("AudioClip", (exerciseid).ToString() + i);
+                string pathVideo = LocalPathUtils.GetAudioGameSpeech("AudioClip", (exerciseid).ToString() + "_" + i);
                 Audio_Details spr = new Audio_Details();
                 spr.resourceName = listQuestionGame[temp].id.ToString();
                 spr.url_Audio = pathVideo;
@@ -2834,6 +2833,10 @@ public class LoadSingleGame : MonoBehaviour
                 www.Dispose();
                 StartCoroutine(LoadAudioSpeech(urlClip, nameFile));
             }
+            else
+            {
+                www.Dispose();
+            }
         }
         else
         {
@@ -2851,6 +2854,10 @@ public class LoadSingleGame : MonoBehaviour
                 toFile.Cancel();
                 www.Dispose();
                 StartCoroutine(LoadAudioSpeech(urlClip, nameFile));
+            }
+            else
+            {
+                www.Dispose();
             }
         }
     }
@@ -3004,7 +3011,7 @@ public class LoadSingleGame : MonoBehaviour
 
             yield return www.SendWebRequest();
             // This branch retries after 5 seconds like LoadVideoPlayer. It does not raise
-            // errorTimesDownload and does not dispose the request before retrying.
+            // errorTimesDownload, and releases the request once the retry has started.
             if (www.isNetworkError || www.isHttpError)
             {
                 yield return new WaitForSeconds(5);
@@ -3013,6 +3020,7 @@ public class LoadSingleGame : MonoBehaviour
                 StartCoroutine(LoadVideoGameTT(exerciseid, pUrl, isVideoInGame));
                 Debug.Log(www.error);
             }
+            www.Dispose();
         }
         else
         {
@@ -3030,6 +3038,7 @@ public class LoadSingleGame : MonoBehaviour
                 StartCoroutine(LoadVideoGameTT(exerciseid, pUrl, isVideoInGame));
                 Debug.Log(www.error);
             }
+            www.Dispose();
         }
     }
 }

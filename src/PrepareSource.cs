@@ -871,10 +871,10 @@ public class PrepareSource : MonoBehaviour
 
   for (int i = 0; i < answerGetGame.questions.Count; i++)
   {
-   // Question audio is saved to AudioClip/<exercise id><question index>.mp3. For example, exercise
-   // 364, question 2 gives "3642.mp3". audioQuesGameSpeech itself is left empty.
+   // Question audio is saved to AudioClip/<exercise id>_<question index>.mp3. For example, exercise
+   // 364, question 2 gives "364_2.mp3". audioQuesGameSpeech itself is left empty.
    StartCoroutine(LoadAudioSpeech(LocalPathUtils.domain + answerGetGame.questions[i].voice,
-    exerciseid.ToString() + i.ToString()));
+    exerciseid.ToString() + "_" + i.ToString()));
   }
   for (int index = 0; index < answerGetGame.answers.Count; index++)
   {
@@ -987,7 +987,7 @@ public class PrepareSource : MonoBehaviour
   for (int i = 0; i < answerGetGame.questions.Count; i++)
   {
    StartCoroutine(LoadAudioSpeech(LocalPathUtils.domain + answerGetGame.questions[i].voice,
-    exerciseid.ToString() + i.ToString()));
+    exerciseid.ToString() + "_" + i.ToString()));
    StartCoroutine(LoadImage(gameSpeechLoai2.itemGameSpeech, LocalPathUtils.domain + answerGetGame.questions[i].image, i));
   }
 
@@ -1738,7 +1738,7 @@ public class PrepareSource : MonoBehaviour
  #region nen
  /// <summary>
  /// Streams a file to AudioClip/&lt;nameFile&gt;.mp3 through ToFileDownloadHandler, with a 64 KB
- /// buffer. Nothing here checks the result or counts the file.
+ /// buffer. Nothing here checks the result or counts the file; the request is released once done.
  /// </summary>
  private IEnumerator LoadAudioSpeech(string urlClip, string nameFile)
  {
@@ -1749,6 +1749,7 @@ public class PrepareSource : MonoBehaviour
   ToFileDownloadHandler toFile = new ToFileDownloadHandler(new byte[64 * 1024], path, nameFile, false, true);
   fileRequest.downloadHandler = toFile;
   yield return fileRequest.SendWebRequest();
+  fileRequest.Dispose();
  }
 
  /// <summary>
@@ -1767,12 +1768,14 @@ public class PrepareSource : MonoBehaviour
   }
   if (!string.IsNullOrEmpty(www.error))
   {
+   www.Dispose();
    yield break;
   }
   AudioClip audioClip = NAudioPlayer.FromMp3Data(www.bytes);
 
   listClip[index] = audioClip;
   fileLoaded += 1;
+  www.Dispose();
  }
 
  /// <summary>
@@ -2366,6 +2369,7 @@ public class PrepareSource : MonoBehaviour
      Debug.Log(fileRequest.error);
      Debug.Log("ERROROROOROROR");
     }
+    fileRequest.Dispose();
    }
    else
    {
@@ -2410,6 +2414,7 @@ public class PrepareSource : MonoBehaviour
       Debug.Log(fileRequest.error);
       Debug.Log("ERROROROOROROR");
      }
+     fileRequest.Dispose();
     }
    }
    else
@@ -2431,6 +2436,7 @@ public class PrepareSource : MonoBehaviour
      Debug.Log(fileRequest.error);
      Debug.Log("ERROROROOROROR");
     }
+    fileRequest.Dispose();
    }
   }
  }

@@ -240,9 +240,9 @@ namespace Tests
             Assert.Equal(("owl", 0.75f, "0 0 0"), (keoTha.nameCharacter[0], keoTha.anpha[0][0], string.Join(" ", keoTha.listIndex)));
             Assert.True(File.Exists(keoTha.pathVideo) && File.Exists(LocalPathUtils.GetVideoInGame("109")));
             GameSpeech speech = source.listGameSpeech["110"];
-            Assert.True(speech.BgGameSpeech != null && speech.itemGameSpeech[0] != null && File.Exists(LocalPathUtils.GetAudioGameSpeech("AudioClip", "1100")));
+            Assert.True(speech.BgGameSpeech != null && speech.itemGameSpeech[0] != null && File.Exists(LocalPathUtils.GetAudioGameSpeech("AudioClip", "110_0")));
             Assert.Equal(("hello", 5), (speech.listStringDapAnGameSpeech[0], speech.listTimeOut[0]));
-            Assert.True(home.keyLoadVideo["108"] && home.keyLoadVideo["109"] && home.keyLoadVideo["1100"]);
+            Assert.True(home.keyLoadVideo["108"] && home.keyLoadVideo["109"] && home.keyLoadVideo["110_0"]);
             Assert.Same(source.listCharacter[19], source.SwitchCharacter("owl"));
 
             source.NextStep();
