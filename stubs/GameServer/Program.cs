@@ -293,7 +293,7 @@ namespace GameServer
                         break;
                     case "3":
                         v = q("email").Trim();
-                        if (!Regex.IsMatch(v, @"^[\w.\-]+@[\w\-]+(\.\w{2,3})+$")) return Fail("Invalid email");
+                        if (!Regex.IsMatch(v, @"^[\w.\-]+@[\w\-]+(\.\w{2,})+$")) return Fail("Invalid email");
                         u.email = v;
                         break;
                     case "4":
