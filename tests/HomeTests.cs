@@ -260,9 +260,7 @@ namespace Tests
             home.StartCoroutine(home.UpPointToServer());
             Assert.True(PlayerLoop.RunUntil(() => home.dicTotalPart.Count == 2, 30));
             (HomeManager.idLevel, HomeManager.idUnit) = (1, 12);
-            home.CallbackListPart(true);
-            PlayerLoop.Frame();
-            parts = home.contentPart.Cast<Transform>().Select(t => t.GetComponent<Home_Part>()).ToList();
+            parts = ShowParts(() => home.CallbackListPart(true));
             Assert.Equal((2, false), (parts[1].idPart, parts[1].ImgComplete.activeSelf));
         }
 
