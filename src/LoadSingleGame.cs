@@ -1759,11 +1759,11 @@ public class LoadSingleGame : MonoBehaviour
                 int temp = i;
                 // The cache name is the exercise id and the question index with a separator between:
                 // exercise "123" with question 0 gives "123_0", apart from "12_30".
-                StartCoroutine(LoadAudioSpeech(LocalPathUtils.GetURLString(listQuestionGame[temp].voice), (exerciseid).ToString() + "_" + i));
+                StartCoroutine(LoadAudioSpeech(LocalPathUtils.GetURLString(listQuestionGame[temp].voice), exerciseid + "_" + i));
                 // The audio entry is registered right away, with isDownloadDone true and only a
                 // file path. The clip itself is written to disk by LoadAudioSpeech later, so a
                 // reader of url_Audio must not assume the file is complete yet.
-                string pathVideo = LocalPathUtils.GetAudioGameSpeech("AudioClip", (exerciseid).ToString() + "_" + i);
+                string pathVideo = LocalPathUtils.GetAudioGameSpeech("AudioClip", exerciseid + "_" + i);
                 Audio_Details spr = new Audio_Details();
                 spr.resourceName = listQuestionGame[temp].id.ToString();
                 spr.url_Audio = pathVideo;
@@ -1790,7 +1790,7 @@ public class LoadSingleGame : MonoBehaviour
             // The path is composed by hand as persistentDataPath/VideoGame/<id>.mp4. It has to
             // match the file that LoadVideoPlayer writes through LocalPathUtils.GetVideoInGame, or
             // playback finds no file.
-            string pathVideo = String.Format("{0}/{1}/{2}.{3}", Application.persistentDataPath, "VideoGame", (exerciseid).ToString(), "mp4");
+            string pathVideo = String.Format("{0}/{1}/{2}.{3}", Application.persistentDataPath, "VideoGame", exerciseid, "mp4");
             gameSpeechLoai2.pathVideo = pathVideo;
         }
         else
