@@ -1763,10 +1763,10 @@ public class LoadSingleGame : MonoBehaviour
                 // The audio entry is registered right away, with isDownloadDone true and only a
                 // file path. The clip itself is written to disk by LoadAudioSpeech later, so a
                 // reader of url_Audio must not assume the file is complete yet.
-                string pathVideo = LocalPathUtils.GetAudioGameSpeech("AudioClip", exerciseid + "_" + i);
+                string pathAudio = LocalPathUtils.GetAudioGameSpeech("AudioClip", exerciseid + "_" + i);
                 Audio_Details spr = new Audio_Details();
                 spr.resourceName = listQuestionGame[temp].id.ToString();
-                spr.url_Audio = pathVideo;
+                spr.url_Audio = pathAudio;
                 spr.isDownloadDone = true;
                 listAudio.Add(spr);
             }
