@@ -2635,11 +2635,11 @@ public class LoadSingleGame : MonoBehaviour
             audio(null, false);
             yield break;
         }
-        AudioClip a = NAudioPlayer.FromMp3Data(www.bytes);
+        AudioClip clip = NAudioPlayer.FromMp3Data(www.bytes);
         // The clip is named after the caller's id so it can be found by name as well as by
         // resourceName.
-        a.name = id;
-        audio(a, true);
+        clip.name = id;
+        audio(clip, true);
         www.Dispose();
 
     }
