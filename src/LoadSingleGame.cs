@@ -1790,8 +1790,7 @@ public class LoadSingleGame : MonoBehaviour
             // The path is composed by hand as persistentDataPath/VideoGame/<id>.mp4. It has to
             // match the file that LoadVideoPlayer writes through LocalPathUtils.GetVideoInGame, or
             // playback finds no file.
-            string pathVideo = String.Format("{0}/{1}/{2}.{3}", Application.persistentDataPath, "VideoGame", exerciseid, "mp4");
-            gameSpeechLoai2.pathVideo = pathVideo;
+            gameSpeechLoai2.pathVideo = String.Format("{0}/{1}/{2}.{3}", Application.persistentDataPath, "VideoGame", exerciseid, "mp4");
         }
         else
         {
@@ -2879,8 +2878,7 @@ public class LoadSingleGame : MonoBehaviour
             www.Dispose();
             yield break;
         }
-        AudioClip a = NAudioPlayer.FromMp3Data(www.bytes);
-        listClip[index] = a;
+        listClip[index] = NAudioPlayer.FromMp3Data(www.bytes);
         www.Dispose();
         fileLoaded += 1;
     }
