@@ -2986,17 +2986,17 @@ public class LoadSingleGame : MonoBehaviour
             }
         }
     }
-    IEnumerator LoadVideoGameTT(string exerciseid, string pUrl, bool isVideoInGame)
+    IEnumerator LoadVideoGameTT(string questionId, string pUrl, bool isVideoInGame)
     {
         // The file goes where GetDataGameThuyetTrinh records it in the pool: VideoGameTT/<question
         // id>.mp4. That folder is not the one Update deletes after a lost connection.
-        string urlVideo = LocalPathUtils.GetVideoInGameTT(exerciseid);
+        string urlVideo = LocalPathUtils.GetVideoInGameTT(questionId);
 
         // The cache entry for these videos is keyed by the question id passed in, not by the
         // exercise id. Question ids and exercise ids share keyLoadVideo, so equal numbers collide.
-        if (HomeManager.instance.keyLoadVideo.ContainsKey(exerciseid))
+        if (HomeManager.instance.keyLoadVideo.ContainsKey(questionId))
         {
-            if (HomeManager.instance.keyLoadVideo[exerciseid] == true)
+            if (HomeManager.instance.keyLoadVideo[questionId] == true)
             {
                 fileLoaded += 1;
                 yield break;
@@ -3004,7 +3004,7 @@ public class LoadSingleGame : MonoBehaviour
 
             UnityWebRequest www = UnityWebRequest.Get(LocalPathUtils.domain + pUrl);
             Directory.CreateDirectory(Path.GetDirectoryName(urlVideo));
-            ToFileDownloadHandler toFile = new ToFileDownloadHandler(new byte[65536], urlVideo, exerciseid, false, isVideoInGame);
+            ToFileDownloadHandler toFile = new ToFileDownloadHandler(new byte[65536], urlVideo, questionId, false, isVideoInGame);
             www.downloadHandler = toFile;
 
             yield return www.SendWebRequest();
@@ -3015,7 +3015,7 @@ public class LoadSingleGame : MonoBehaviour
                 yield return new WaitForSeconds(5);
                 toFile.Dispose();
                 toFile.Cancel();
-                StartCoroutine(LoadVideoGameTT(exerciseid, pUrl, isVideoInGame));
+                StartCoroutine(LoadVideoGameTT(questionId, pUrl, isVideoInGame));
                 Debug.Log(www.error);
             }
             www.Dispose();
@@ -3024,7 +3024,7 @@ public class LoadSingleGame : MonoBehaviour
         {
             UnityWebRequest www = UnityWebRequest.Get(LocalPathUtils.domain + pUrl);
             Directory.CreateDirectory(Path.GetDirectoryName(urlVideo));
-            ToFileDownloadHandler toFile = new ToFileDownloadHandler(new byte[65536], urlVideo, exerciseid, false, isVideoInGame);
+            ToFileDownloadHandler toFile = new ToFileDownloadHandler(new byte[65536], urlVideo, questionId, false, isVideoInGame);
             www.downloadHandler = toFile;
 
             yield return www.SendWebRequest();
@@ -3033,7 +3033,7 @@ public class LoadSingleGame : MonoBehaviour
                 yield return new WaitForSeconds(5);
                 toFile.Dispose();
                 toFile.Cancel();
-                StartCoroutine(LoadVideoGameTT(exerciseid, pUrl, isVideoInGame));
+                StartCoroutine(LoadVideoGameTT(questionId, pUrl, isVideoInGame));
                 Debug.Log(www.error);
             }
             www.Dispose();
