@@ -129,9 +129,9 @@ public class SplashController : MonoBehaviour
     /// <summary>
     /// Success always switches to Vietnamese, even when CheckStartLanguage picked English.
     /// </summary>
-    private void CallbackGetConfig(bool callback)
+    private void CallbackGetConfig(bool success)
     {
-        if (callback)
+        if (success)
         {
             LeanLocalization.CurrentLanguage = "Vietnamese";
             SplashSceneVariables.isSetLanguage = true;
