@@ -226,8 +226,8 @@ public class SplashController : MonoBehaviour
         }
         using (AndroidJavaObject activity = new AndroidJavaObject("com.sollabex.toastplugin.UnityToast"))
         {
-            bool newToastMessage = activity.Call<bool>("checkRecognizerAvailable");
-            Debug.Log("Available value is: " + newToastMessage);
+            bool recognizerAvailable = activity.Call<bool>("checkRecognizerAvailable");
+            Debug.Log("Available value is: " + recognizerAvailable);
         }
     }
 
