@@ -174,7 +174,7 @@ public class SplashController : MonoBehaviour
         if (res)
         {
             Debug.Log("Validate user success!");
-            StartCoroutine(Demo());
+            StartCoroutine(ShowBannerThenGoHome());
         }
         else
         {
@@ -195,7 +195,7 @@ public class SplashController : MonoBehaviour
     /// <summary>
     /// Home opens only after the banner sets the static isDoneBanner; the wait has no time limit.
     /// </summary>
-    IEnumerator Demo()
+    IEnumerator ShowBannerThenGoHome()
     {
         Instantiate(PanelBanner, CanvasTranform);
         yield return new WaitUntil(() => isDoneBanner);
