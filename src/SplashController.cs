@@ -249,7 +249,7 @@ public class SplashController : MonoBehaviour
 
         // Unity returns "n/a" for SystemInfo strings the platform does not support, and then the
         // result is empty.
-        if ("n/a" != SystemInfo.deviceUniqueIdentifier)
+        if (SystemInfo.unsupportedIdentifier != SystemInfo.deviceUniqueIdentifier)
         {
             device = SystemInfo.deviceUniqueIdentifier;
 
@@ -276,7 +276,7 @@ public class SplashController : MonoBehaviour
     {
         string deviceModel = "";
 
-        if ("n/a" != SystemInfo.deviceModel)
+        if (SystemInfo.unsupportedIdentifier != SystemInfo.deviceModel)
         {
             deviceModel = SystemInfo.deviceModel;
 
