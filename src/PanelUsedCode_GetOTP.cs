@@ -18,8 +18,7 @@ public class PanelUsedCode_GetOTP : MonoBehaviour
     public void SetTime(float _time)
     {
         // Shows the remaining seconds, so 59 becomes "00:59s".
-        string timerStr = "00:" + (_time % 60f).ToString("00") + "s";
-        timer.text = timerStr;
+        timer.text = "00:" + (_time % 60f).ToString("00") + "s";
     }
     /// <summary>
     /// Counts down 60 one-second ticks, hides the timer row, then shows the resend button again.

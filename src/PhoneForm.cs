@@ -26,9 +26,7 @@ public class PhoneForm : MonoBehaviour
 
     public void SetTime(float _time)
     {
-        string _txt;
-        _txt = "00:" + (_time % 60f).ToString("00") + "s";
-        timer.text = _txt;
+        timer.text = "00:" + (_time % 60f).ToString("00") + "s";
     }
     public IEnumerator StartCountdown()
     {

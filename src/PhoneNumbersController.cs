@@ -35,8 +35,7 @@ public class PhoneNumbersController : MonoBehaviour
     {
         // Shows the remaining seconds, so 59 becomes "00:59s". The modulo keeps values at 60 or
         // above under a minute.
-        string timerStr = "00:" + (_time % 60f).ToString("00") + "s";
-        timer.text = timerStr;
+        timer.text = "00:" + (_time % 60f).ToString("00") + "s";
     }
     /// <summary>
     /// Counts down 60 one-second ticks, hides the timer row, then shows the button again so the
