@@ -57,7 +57,7 @@ public class UserConfigForm : MonoBehaviour
 
     private UserData ConvertToDisplayData(UserInfo userInfo)
     {
-        UserData userData = new UserData
+        return new UserData
         {
             fullName = userInfo.info.full_name,
             phone = userInfo.info.phone,
@@ -66,7 +66,6 @@ public class UserConfigForm : MonoBehaviour
             userName = userInfo.info.username,
             password = userInfo.info.password
         };
-        return userData;
     }
 
     public void EditInfo(int intVal)
