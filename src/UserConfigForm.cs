@@ -68,33 +68,33 @@ public class UserConfigForm : MonoBehaviour
         };
     }
 
-    public void EditInfo(int intVal)
+    public void EditInfo(int field)
     {
-        stamp = intVal;
+        stamp = field;
 
-        if (intVal == 1)
+        if (field == 1)
         {
             ShowFormUpdatePhoneNumbers();
             return;
         }
 
-        if (intVal == 5)
+        if (field == 5)
         {
             formEditPassword.errorText.gameObject.SetActive(false);
             formEditPassword.gameObject.SetActive(true);
             return;
         }
 
-        SetTitleForEditPanel(intVal);
+        SetTitleForEditPanel(field);
     }
 
-    private void SetTitleForEditPanel(int condition)
+    private void SetTitleForEditPanel(int field)
     {
         UserData userData = APIRequest.instance.userData;
         TMP_InputField inputField = formEdit.inputResult;
         string textLabel = "";
         string textResult = "";
-        switch (condition)
+        switch (field)
         {
             case 0:  //FULLNAME
                 textLabel = LeanLocalization.GetTranslationText("user/fullname");
