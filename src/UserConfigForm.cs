@@ -373,17 +373,17 @@ public class UserConfigForm : MonoBehaviour
 
     public void OnClickButonGioiTinh()
     {
-        int userId = PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID, -1);
+        int profileId = PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID, -1);
         string token = PlayerPrefs.GetString(DataInfo.KEY_TOKEN, "");
         if (GioiTinh.transform.GetChild(0).gameObject.activeSelf)
         {
             GioiTinh.transform.GetChild(0).gameObject.SetActive(false);
-            StartCoroutine(APIRequest.instance.ApiUpdateProfileInfo(APIRequest.instance.userInfo.users[0].profile_name, APIRequest.instance.userInfo.users[0].birthday, 0, new byte[0], userId, token, Callbackgender));
+            StartCoroutine(APIRequest.instance.ApiUpdateProfileInfo(APIRequest.instance.userInfo.users[0].profile_name, APIRequest.instance.userInfo.users[0].birthday, 0, new byte[0], profileId, token, Callbackgender));
         }
         else
         {
             GioiTinh.transform.GetChild(0).gameObject.SetActive(true);
-            StartCoroutine(APIRequest.instance.ApiUpdateProfileInfo(APIRequest.instance.userInfo.users[0].profile_name, APIRequest.instance.userInfo.users[0].birthday, 1, new byte[0], userId, token, Callbackgender));
+            StartCoroutine(APIRequest.instance.ApiUpdateProfileInfo(APIRequest.instance.userInfo.users[0].profile_name, APIRequest.instance.userInfo.users[0].birthday, 1, new byte[0], profileId, token, Callbackgender));
         }
     }
 
