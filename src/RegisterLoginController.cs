@@ -602,14 +602,14 @@ public class RegisterLoginController : MonoBehaviour
 				}
 				break;
 			case 2:
-				dialogAnswer ansNo = () =>
+				dialogAnswer ansOk = () =>
 				{
 					type_1.panelVoucher_PhoneNumbers.SetActive(false);
 					type_1.gameObject.SetActive(false);
 				};
 
 				PopupManager.PopUpDialog(LeanLocalization.GetTranslationText("common/notification"), LeanLocalization.GetTranslationText("message/isVIPAccount"),
-					LeanLocalization.GetTranslationText("common/close"), "", "", DialogType.OkDialog, null, ansNo, null, "");
+					LeanLocalization.GetTranslationText("common/close"), "", "", DialogType.OkDialog, null, ansOk, null, "");
 				break;
 		}
 		WaitingCycle.HideCycle();
