@@ -21,7 +21,7 @@ public class ImagePersistor
 			// 1x1 is only a placeholder until LoadImage resizes the texture to the decoded image.
 			Texture2D texture = new Texture2D(1, 1);
 			texture.LoadImage(bytes);
-			return Sprite.Create(texture, new Rect(0f, 0f, (float)texture.width, (float)texture.height), Vector2.one / 2);
+			return Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), Vector2.one / 2);
 		}
 		else
 		{

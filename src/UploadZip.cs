@@ -29,7 +29,7 @@ public class UploadZip : MonoBehaviour
         byte[] bytes = File.ReadAllBytes(url);
         Texture2D texture = new Texture2D(140, 140);
         texture.LoadImage(bytes);
-        return Sprite.Create(texture, new Rect(0f, 0f, (float)texture.width, (float)texture.height), new Vector2(0.5f, 0.5f));
+        return Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));
     }
 
     IEnumerator UploadPNG(Action<bool, string> callback)
