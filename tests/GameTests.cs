@@ -150,7 +150,7 @@ namespace Tests
         bool Playing(int count) => PlayerLoop.RunUntil(() => play != null && play.gameRoot.childCount == count, 60);
 
         [Fact]
-        public void Job12_APartTappedAtHomeIsDownloadedPlayedScoredAndShownComplete()
+        public void APartTappedAtHomeIsDownloadedPlayedScoredAndShownComplete()
         {
             part.OnclickPart();
             Assert.True(Playing(3));
@@ -219,7 +219,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job13_TheTestGameLoaderLoadsAndCountsEachPlatformGroupThenSendsTheScore()
+        public void TheTestGameLoaderLoadsAndCountsEachPlatformGroupThenSendsTheScore()
         {
             PrepareSource source = Source();
             GameObject first = source.listGame[0], second = source.listGame[1];

@@ -148,7 +148,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job5_PasswordSignIn()
+        public void PasswordSignIn()
         {
             UserNameAndPasswordController t1 = f.login.type_1;
             User partner = store.ByName("partner01"), kid = store.ByName("kid01");
@@ -191,7 +191,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job4_TrialSignUpSavesAPhoneAndGoesHome()
+        public void TrialSignUpSavesAPhoneAndGoesHome()
         {
             int before = store.Users.Count;
             PhoneForm phone = Profile(1);
@@ -204,7 +204,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job4_TrialSignUpSendsThePickedBirthday()
+        public void TrialSignUpSendsThePickedBirthday()
         {
             rlc.ShowRegister();
             Until(() => Shown(f.profile));
@@ -214,7 +214,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job6_PhoneAndCodeSignIn()
+        public void PhoneAndCodeSignIn()
         {
             PhoneNumbersController t2 = f.login.type_2;
             rlc.ShowLogin();
@@ -236,7 +236,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job7_ActivationCodeThenAnotherPhoneByCode()
+        public void ActivationCodeThenAnotherPhoneByCode()
         {
             lock (store) store.AddActiveCode("VIP-365", 365, "0987654321");
             ActiveCodeController t3 = f.login.type_3;
@@ -269,7 +269,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job8_PackageScreen()
+        public void PackageScreen()
         {
             rlc.ShowPanelPackage();
             Assert.True(Shown(f.package) && !Shown(f.onBoarding));
@@ -295,7 +295,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job9_PcPanel()
+        public void PcPanel()
         {
             PCForm p = pc.form;
             TMP_Text loginError = p.login._errorObj.GetComponentInChildren<TMP_Text>();
@@ -337,7 +337,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job9_PcConfirmFormSavesNameAndAddress()
+        public void PcConfirmFormSavesNameAndAddress()
         {
             PCConfirmUserInfo c = pc.form.confirmInfo;
             lock (store) store.AddActiveCode("PC-7", 7, "0966666666");

@@ -90,7 +90,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job1_NoSavedUserFetchesConfigAndOpensFirstScene()
+        public void NoSavedUserFetchesConfigAndOpensFirstScene()
         {
             StartServer();
             LoadSplash();
@@ -103,7 +103,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job2_ConfirmingEnglishSwitchesSavesAndRestartsTheSound()
+        public void ConfirmingEnglishSwitchesSavesAndRestartsTheSound()
         {
             AudioClip vietnamese = AudioClip.Create("vi", 100, 1, 100, false), english = AudioClip.Create("en", 100, 1, 100, false);
             Resources.Register("Sounds/Vietnamese/nhap_sdt", vietnamese);
@@ -136,7 +136,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job3_FailedTokenOpensTheLastPageAndNextMovesAPage()
+        public void FailedTokenOpensTheLastPageAndNextMovesAPage()
         {
             StartServer();
             PlayerPrefs.SetInt(DataInfo.KEY_USER_ID, 1);
@@ -161,7 +161,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job1_SavedValidUserSeesTheBannerThenHomeOnceItIsClosed()
+        public void SavedValidUserSeesTheBannerThenHomeOnceItIsClosed()
         {
             StartServer();
             GameServer.User kid = GameServer.GameServerHost.Store.ByName("kid01");
@@ -179,7 +179,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job1_UnreachableServerShowsRetryWhoseButtonTriesAgain()
+        public void UnreachableServerShowsRetryWhoseButtonTriesAgain()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
