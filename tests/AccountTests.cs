@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 14-20: the account panel and what it opens, the phone check, stickers, the spinner and the full-screen offer.</summary>
+    /// <summary>The account panel and what it opens, the phone check, stickers, the spinner and the full-screen offer.</summary>
     public class AccountTests : PlayerTest
     {
         const string Blank = "https://static.example/media/blank.png";
@@ -102,7 +102,7 @@ namespace Tests
             PlayerLoop.Frame();
         }
 
-        /// <summary>Home as these jobs need it: the popup root with the dialog and spinner prefabs, and HomeManager with the account panel prefab.</summary>
+        /// <summary>Home as these tests need it: the popup root with the dialog and spinner prefabs, and HomeManager with the account panel prefab.</summary>
         void BuildHome()
         {
             GameObject popup = GameObject.NewPrefab("PopupManager"), spinner = GameObject.NewPrefab("CircleLoading");
@@ -117,7 +117,7 @@ namespace Tests
             Resources.Register("CircleLoading", spinner);
             new GameObject("Canvas") { tag = "PopupRoot" };
             home = Make<HomeManager>("HomeManager");
-            // Its roadmap start is the home job's (HomeTests); these jobs start from its panels.
+            // Its roadmap start is tested in HomeTests; these tests start from its panels.
             home.enabled = false;
             home.canvas2 = Child("Canvas2", home.transform);
             home.PanelAccountDetailPrefab = AccountPrefab();

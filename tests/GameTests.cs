@@ -17,7 +17,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 12 and 13: a lesson part downloaded and played in the Game scene, the test-game loader, and their side paths.</summary>
+    /// <summary>A lesson part downloaded and played in the Game scene, the test-game loader, and their side paths.</summary>
     public class GameTests : PlayerTest
     {
         HomeManager home;

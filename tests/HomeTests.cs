@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 10 and 11: the Home roadmap from the game server stand-in, and its lock rules; job 19: the reward opening.</summary>
+    /// <summary>The Home roadmap from the game server stand-in, its lock rules and the reward opening.</summary>
     public class HomeTests : PlayerTest
     {
         HomeManager home;

@@ -14,7 +14,7 @@ using Object = UnityEngine.Object;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 4-9: sign-up and sign-in through RegisterLoginController and PCRegisterLogin in the
+    /// Sign-up and sign-in through RegisterLoginController and PCRegisterLogin in the
     /// login scene, against the game server stand-in started in-process on a free loopback port.
     /// </summary>
     public class SignInTests : PlayerTest

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 21 against the game server stand-in, started in-process on a free loopback port.</summary>
+    /// <summary>Small components against the game server stand-in, started in-process on a free loopback port.</summary>
     public class SmallComponentServerTests : PlayerTest
     {
         const string Picture = "https://static.example/media/blank.png";

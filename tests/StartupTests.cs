@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 1-3: SplashScene as the player builds it, the language picker, the onboarding pages.</summary>
+    /// <summary>SplashScene as the player builds it, the language picker, the onboarding pages.</summary>
     public class StartupTests : PlayerTest
     {
         OnBoardingForm onboarding;
