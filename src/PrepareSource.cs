@@ -1458,7 +1458,7 @@ public class PrepareSource : MonoBehaviour
 
    for (int i = 0; i < resources.Count; i++)
    {
-    // Only correct resources load a voice. Sprites are named with their original resource index,
+    // Only correct resources load a voice. Clips are named with their original resource index,
     // unlike the image lists above.
     if (!string.IsNullOrEmpty(resources[i].voice_path) && resources[i].value)
     {
