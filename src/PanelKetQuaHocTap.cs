@@ -61,7 +61,7 @@ public class PanelKetQuaHocTap : MonoBehaviour
                 // instead. For example, pointAvg 27 over 3 lessons shows 9.
                 if (temp != 0)
                 {
-                    temp1= (float)HomeManager.instance.pointAvg / (float)temp;
+                    temp1= HomeManager.instance.pointAvg / temp;
                 }
 
                 textDiemTrungBinh.text = System.Math.Round(temp1, 1).ToString();
@@ -120,7 +120,7 @@ public class PanelKetQuaHocTap : MonoBehaviour
             float temp = 0;
             if (lessonFinish != 0)
             {
-                temp = (float)HomeManager.instance.pointAvg / (float)lessonFinish;
+                temp = HomeManager.instance.pointAvg / lessonFinish;
                 Debug.Log(temp);
             }
 
