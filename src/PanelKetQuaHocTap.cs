@@ -53,18 +53,18 @@ public class PanelKetQuaHocTap : MonoBehaviour
 
                 textBaiHocHoanThanh.text = (HomeManager.instance.lessonFinished + APIRequest.instance.profileUser.data.levelInfos["" + HomeManager.idLevel].lessonFinished.Count).ToString();
 
-                float temp = HomeManager.instance.lessonFinished + APIRequest.instance.profileUser.data.levelInfos["" + HomeManager.idLevel].lessonFinished.Count;
-                Debug.Log(temp);
+                float lessonCount = HomeManager.instance.lessonFinished + APIRequest.instance.profileUser.data.levelInfos["" + HomeManager.idLevel].lessonFinished.Count;
+                Debug.Log(lessonCount);
                 Debug.Log(HomeManager.instance.pointAvg);
-                float temp1 = 0;
+                float average = 0;
                 // A zero lesson count would make the division return NaN, so the average stays 0
                 // instead. For example, pointAvg 27 over 3 lessons shows 9.
-                if (temp != 0)
+                if (lessonCount != 0)
                 {
-                    temp1= HomeManager.instance.pointAvg / temp;
+                    average= HomeManager.instance.pointAvg / lessonCount;
                 }
 
-                textDiemTrungBinh.text = System.Math.Round(temp1, 1).ToString();
+                textDiemTrungBinh.text = System.Math.Round(average, 1).ToString();
 
                 Debug.Log(float.Parse(APIRequest.instance.profileUser.data.levelInfos["" + HomeManager.idLevel].listen.ToString()));
                 // A zero score keeps the bar and its rating hidden. Scores are taken to be out of
@@ -117,14 +117,14 @@ public class PanelKetQuaHocTap : MonoBehaviour
             textBaiHocHoanThanh.text = (HomeManager.instance.lessonFinished).ToString();
 
             float lessonFinish = HomeManager.instance.lessonFinished;
-            float temp = 0;
+            float average = 0;
             if (lessonFinish != 0)
             {
-                temp = HomeManager.instance.pointAvg / lessonFinish;
-                Debug.Log(temp);
+                average = HomeManager.instance.pointAvg / lessonFinish;
+                Debug.Log(average);
             }
 
-            textDiemTrungBinh.text = System.Math.Round(temp, 1).ToString();
+            textDiemTrungBinh.text = System.Math.Round(average, 1).ToString();
 
             // This is the same zero check and /100 scaling as above, applied to HomeManager's
             // local scores.
@@ -211,7 +211,7 @@ public class PanelKetQuaHocTap : MonoBehaviour
     {
         Destroy(gameObject);
     }
-    IEnumerator LoadImage(string urlImg, GameObject pItemNotify)
+    IEnumerator LoadImage(string urlImg, GameObject imageObject)
     {
         if (!urlImg.Contains("https://"))
         {
@@ -231,7 +231,7 @@ public class PanelKetQuaHocTap : MonoBehaviour
             www.LoadImageIntoTexture(texture);
             Debug.Log(urlImg);
             Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.one / 2);
-            pItemNotify.GetComponent<Image>().sprite = sprite;
+            imageObject.GetComponent<Image>().sprite = sprite;
             sprite = null;
             texture = null;
         }
