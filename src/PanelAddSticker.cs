@@ -203,9 +203,9 @@ public class PanelAddSticker : MonoBehaviour
         StartCoroutine(APIRequest.instance.ApiUpdateProfileInfo(APIRequest.instance.userInfo.users[0].profile_name, APIRequest.instance.userInfo.users[0].birthday, choose, new byte[0], userId, token, Callbackgender));
     }
 
-    public void Callbackgender(bool b1, string s1)
+    public void Callbackgender(bool isSuccess, string message)
     {
-        if (b1)
+        if (isSuccess)
         {
             Debug.Log("UPDATE THANH CONG GENDER");
         }

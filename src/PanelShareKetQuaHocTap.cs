@@ -43,9 +43,9 @@ public class PanelShareKetQuaHocTap : MonoBehaviour
         
 
     }
-    private void Callback(bool callback)
+    private void Callback(bool isSuccess)
     {
-        if (callback)
+        if (isSuccess)
         {
             // Shares only the image path as text, not the image itself.
             var shareObj = new NativeShare();
