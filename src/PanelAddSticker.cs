@@ -192,7 +192,7 @@ public class PanelAddSticker : MonoBehaviour
     /// </summary>
     public void UpdateGender(int choose)
     {
-        int userId = PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID, -1);
+        int profileId = PlayerPrefs.GetInt(DataInfo.KEY_PROFILE_ID, -1);
         string token = PlayerPrefs.GetString(DataInfo.KEY_TOKEN, "");
 
         //Update Gender vô máy trước
@@ -200,7 +200,7 @@ public class PanelAddSticker : MonoBehaviour
 
         // Name and birthday are sent back unchanged from the first user and the avatar bytes are
         // empty, so only the gender changes.
-        StartCoroutine(APIRequest.instance.ApiUpdateProfileInfo(APIRequest.instance.userInfo.users[0].profile_name, APIRequest.instance.userInfo.users[0].birthday, choose, new byte[0], userId, token, Callbackgender));
+        StartCoroutine(APIRequest.instance.ApiUpdateProfileInfo(APIRequest.instance.userInfo.users[0].profile_name, APIRequest.instance.userInfo.users[0].birthday, choose, new byte[0], profileId, token, Callbackgender));
     }
 
     public void Callbackgender(bool isSuccess, string message)
