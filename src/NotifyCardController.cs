@@ -39,7 +39,7 @@ public class NotifyCardController : MonoBehaviour
         ShowURLButtonAction?.Invoke();
     }
 
-    private IEnumerator GetImageFromURL(string url, System.Action<Sprite> sprite)
+    private IEnumerator GetImageFromURL(string url, System.Action<Sprite> callback)
     {
         var uwr = new UnityWebRequest(url);
         // Passing true keeps the texture readable on the CPU.
@@ -51,7 +51,7 @@ public class NotifyCardController : MonoBehaviour
             Texture2D tex = texD.texture;
             // Centred pivot; the whole downloaded texture becomes the sprite.
             Sprite tempSprite = Sprite.Create(tex, new Rect(0.0f, 0.0f, tex.width, tex.height), Vector2.one / 2);
-            sprite?.Invoke(tempSprite);
+            callback?.Invoke(tempSprite);
         }
         uwr.Dispose();
     }

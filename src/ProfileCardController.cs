@@ -44,7 +44,7 @@ public class ProfileCardController : MonoBehaviour
         EditProfile?.Invoke();
     }
     
-    private IEnumerator GetImageFromURL(string url, System.Action<Sprite> sprite)
+    private IEnumerator GetImageFromURL(string url, System.Action<Sprite> callback)
     {
         UnityWebRequest uwr = new UnityWebRequest(url);
         // True makes the downloaded texture readable from scripts.
@@ -57,7 +57,7 @@ public class ProfileCardController : MonoBehaviour
             // Uses the whole texture with the pivot at its centre.
             Sprite mySprite = Sprite.Create(texture2D, new Rect(0, 0, texture2D.width, texture2D.height),
                 Vector2.one / 2);
-            sprite?.Invoke(mySprite);
+            callback?.Invoke(mySprite);
         }
         uwr.Dispose();
     }
