@@ -77,7 +77,7 @@ public class PanelUnitIconsController : MonoBehaviour
             {
                 byte[] fileData = File.ReadAllBytes(filePath);
                 Texture2D themeButton = new Texture2D(8, 8);
-                bool isLoadImage = themeButton.LoadImage(fileData);
+                themeButton.LoadImage(fileData);
 
                 // Pivot at the bottom-left corner, 100 pixels per unit.
                 Sprite themeSprite = Sprite.Create(themeButton, new Rect(0.0f, 0.0f, themeButton.width, themeButton.height), Vector2.zero, 100.0f);
