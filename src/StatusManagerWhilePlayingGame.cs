@@ -239,8 +239,7 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
         else
         {
 
-            // The name is misleading: this returns true when there is no quit panel.
-            if (CheckPanelQuitExist())
+            if (NoPanelQuitExists())
             {
 
                 GameObject videoPlay = GameObject.FindGameObjectWithTag("Video");
@@ -299,7 +298,7 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
 
     }
 
-    private bool CheckPanelQuitExist()
+    private bool NoPanelQuitExists()
     {
         if (GameObject.FindGameObjectWithTag("PanelQuit") == null)
         {
