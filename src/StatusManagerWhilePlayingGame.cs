@@ -283,15 +283,15 @@ public class StatusManagerWhilePlayingGame : MonoBehaviour
     {
         if (SceneManager.GetSceneByName("PartRating").isLoaded == false)
         {
-            GameObject checkPanelQuitExist = GameObject.FindGameObjectWithTag("PanelQuit");
-            if (checkPanelQuitExist == null)
+            GameObject panelQuit = GameObject.FindGameObjectWithTag("PanelQuit");
+            if (panelQuit == null)
             {
                 action(true);
-                checkPanelQuitExist = Instantiate(panelQuitPrefab, canvas_2);
+                panelQuit = Instantiate(panelQuitPrefab, canvas_2);
             }
             else
             {
-                DestroyImmediate(checkPanelQuitExist);
+                DestroyImmediate(panelQuit);
                 action(false);
             }
         }
