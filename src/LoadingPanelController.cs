@@ -333,10 +333,10 @@ public void ShowMessageLostInternetConnection()
 
     HomeManager.instance.PanelHome.SetActive(true);
 
-    GameObject button = Instantiate(HomeManager.instance.PanelPopUpPanelThongBao, GameObject.FindGameObjectWithTag("PopupRoot").transform);
-    button.transform.SetAsLastSibling();
-    button.GetComponent<PanelPopUpThongBaoUnLock>().popUp1.SetActive(true);
-    button.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text = LeanLocalization.GetTranslationText("message/networkDisconnected");
+    GameObject popUp = Instantiate(HomeManager.instance.PanelPopUpPanelThongBao, GameObject.FindGameObjectWithTag("PopupRoot").transform);
+    popUp.transform.SetAsLastSibling();
+    popUp.GetComponent<PanelPopUpThongBaoUnLock>().popUp1.SetActive(true);
+    popUp.GetComponent<PanelPopUpThongBaoUnLock>().textPopUp1.text = LeanLocalization.GetTranslationText("message/networkDisconnected");
     SceneManager.UnloadSceneAsync("Game");
 }
 
