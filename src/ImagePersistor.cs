@@ -44,7 +44,7 @@ public class ImagePersistor
 		return true;
 	}
 
-	public static IEnumerator GetImageFromURL(string url, Action<Sprite> sprite)
+	public static IEnumerator GetImageFromURL(string url, Action<Sprite> callback)
 	{
 		UnityWebRequest uwr = new UnityWebRequest(url);
 		DownloadHandlerTexture texD = new DownloadHandlerTexture(true);
@@ -55,7 +55,7 @@ public class ImagePersistor
 		{
 			Texture2D texture = texD.texture;
 			Sprite s = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), Vector2.one / 2);
-			sprite(s);
+			callback(s);
 		}
 		uwr.Dispose();
 	}
